@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class AchievementInfoScript : MonoBehaviour {
+
+	public UIDragScrollView dragScrollView;
+	public UILabel topicLB;
+	public UILabel detailLB;
+	public UISprite spr;
+	public UIButton claimBT;
+
+	private NorriLix.Achievement ach;
+	private NorriLix.AchievementProfileData achData;
+
+	public NorriLix.AchievementProfileData AchData {
+		get {return achData;}
+	}
+
+	/// <summary>
+	/// Setup must run before UpdateData or Claim, which read the cached ach and achData. Level
+	/// indexes AchievementDetailList directly, so it must be within that list.
+	/// </summary>
+	public void Setup(NorriLix.Achievement _ach, NorriLix.AchievementProfileData _achData, bool _canClaim, UIScrollView _scrollView) {
+		dragScrollView.scrollView = _scrollView;
+		topicLB.text = _ach.AchievementDetailList[_achData.Level].Name;
+		detailLB.text = _ach.AchievementDetailList[_achData.Level].Detail;
+
+		ach = _ach;
+		achData = _achData;
+
+		if (_canClaim) {
+			claimBT.isEnabled = true;
+		} else {
+			claimBT.isEnabled = false;
+		}
+	}
+
+	public void UpdateData(bool _canClaim) {
+		topicLB.text = ach.AchievementDetailList[achData.Level].Name;
+		detailLB.text = ach.AchievementDetailList[achData.Level].Detail;
+
+		if (_canClaim) {
+			claimBT.isEnabled = true;
+		} else {
+			claimBT.isEnabled = false;
+		}
+	}
+
+	void Start () {
+	
+	}
+	
+
+	void Update () {
+	
+	}
+
+	/// <summary>
+	/// The button is disabled first so a second tap cannot claim again. The reward shown is read at
+	/// the current Level, before Claim is sent.
+	/// </summary>
+	public void Claim() {
+		claimBT.isEnabled = false;
+
+		UIAchievementController.Instance.ShowReward(ach.AchievementDetailList[achData.Level].Reward, ach.AchievementDetailList[achData.Level].RewardAmount);
+		AchievementController.Instance.Claim(ach.Object);
+	}
+}

@@ -1,0 +1,108 @@
+using UnityEngine;
+
+public class MiniCowAnimationScript : MonoBehaviour
+{
+	public UISpriteAnimation idle;
+	public UISpriteAnimation hurt;
+	public UISpriteAnimation die;
+	public UISpriteAnimation bump;
+
+	private bool isWaitShowDie;
+	private bool isDiePlaying;
+
+	private EnemyAnimationCallback finishAnimCallback;
+	private EnemyState currentState;
+
+	private void Start()
+	{
+
+	}
+
+	private void LateUpdate()
+	{
+		if (PauseController.Instance.isPause)
+		{
+			return;
+		}
+		if (isWaitShowDie)
+		{
+			if (!hurt.isPlaying)
+			{
+				hurt.gameObject.SetActive(false);
+				die.gameObject.SetActive(true);
+				die.ResetToBeginning();
+				isDiePlaying = true;
+				isWaitShowDie = false;
+			}
+		}
+		// The flag is cleared before the callback, so the finish callback fires once per death.
+		if (isDiePlaying && !die.isPlaying)
+		{
+			isDiePlaying = false;
+			if (finishAnimCallback != null)
+				finishAnimCallback();
+		}
+	}
+
+	public void Active()
+	{
+		gameObject.SetActive(true);
+		currentState = global::EnemyState.DIE;
+		ChangeAnimation(global::EnemyState.IDLE);
+	}
+
+	public void ChangeAnimation(EnemyState state)
+	{
+		gameObject.SetActive(true);
+		if (state != EnemyState.IDLE)
+		{
+			idle.gameObject.SetActive(false);
+		}
+		if (state != EnemyState.HURT)
+		{
+			hurt.gameObject.SetActive(false);
+		}
+		if (state != EnemyState.DIE)
+		{
+			die.gameObject.SetActive(false);
+		}
+		if (state != EnemyState.BUMP)
+		{
+			bump.gameObject.SetActive(false);
+		}
+		// Any change of state drops a pending death sequence.
+		isWaitShowDie = false;
+		isDiePlaying = false;
+		switch (state)
+		{
+			case EnemyState.IDLE:
+				hurt.gameObject.SetActive(false);
+				die.gameObject.SetActive(false);
+				idle.gameObject.SetActive(true);
+				idle.ResetToBeginning();
+				break;
+			case EnemyState.HURT:
+				hurt.gameObject.SetActive(true);
+				hurt.ResetToBeginning();
+				break;
+			case EnemyState.DIE:
+				// DIE turns no sprite on here and calls the finish callback at once.
+				if (finishAnimCallback != null)
+					finishAnimCallback();
+				break;
+			case EnemyState.BUMP:
+				// BUMP reuses the idle sprite, restarted from the first frame.
+				idle.gameObject.SetActive(true);
+				idle.ResetToBeginning();
+				break;
+		}
+		currentState = state;
+	}
+
+	public void CallDie(EnemyAnimationCallback callback)
+	{
+		// The callback must be stored before ChangeAnimation, because DIE calls it immediately.
+		finishAnimCallback = callback;
+		ChangeAnimation(EnemyState.DIE);
+	}
+}
