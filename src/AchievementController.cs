@@ -2,7 +2,6 @@ using UnityEngine;
 using NorriLix;
 using System;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using Random = UnityEngine.Random;
 public class AchievementController : MonoBehaviour {
 

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using NorriLix;
 using Parse;
-using UnityEngine.UI;
-using GameUtilities;
 
 /// <summary>
 /// Scene-wide controller for one play session. It orders the bosses, brings heroes in one after

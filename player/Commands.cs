@@ -1,0 +1,129 @@
+// The host's commands: what a player does to the running game (wait, tap, keys, show, load, quit).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+static class Commands
+{
+	/// <summary>Runs one command line; false ends the program.</summary>
+	internal static bool Run(string line)
+	{
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return true;
+		string arg = words.Length > 1 ? words[1] : string.Empty;
+		switch (words[0])
+		{
+			case "wait":
+				Engine.RunSeconds(double.Parse(arg, CultureInfo.InvariantCulture));
+				break;
+			case "tap":
+				Engine.Call(() => Tap(arg, words.Skip(2).ToArray()));
+				break;
+			case "key":
+				Input.Press(Key(arg));
+				Engine.RunFrames(1);
+				Input.Release(Key(arg));
+				Engine.RunFrames(1);
+				break;
+			case "hold":
+				Input.Press(Key(arg));
+				break;
+			case "release":
+				Input.Release(Key(arg));
+				break;
+			case "show":
+				Show();
+				break;
+			case "load":
+				Engine.Call(() => Application.LoadLevel(arg));
+				Engine.RunFrames(1);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("unknown command: " + line);
+				break;
+		}
+		return true;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name);
+	}
+
+	/// <summary>What a tap on the button wired to Type.Method does; a disabled button ignores it.</summary>
+	static void Tap(string handler, string[] args)
+	{
+		int dot = handler.LastIndexOf('.');
+		string typeName = handler.Substring(0, Math.Max(dot, 0)), method = handler.Substring(dot + 1);
+		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+		{
+			UIButton button = go.GetComponent<UIButton>();
+			EventDelegate wired = button?.onClick.FirstOrDefault(d => d.target && d.target.GetType().Name == typeName && d.methodName == method);
+			if (wired != null)
+			{
+				if (button.isEnabled)
+					Call(wired.target, method, args);
+				else
+					Console.WriteLine("tap: the button for " + handler + " is disabled");
+				return;
+			}
+		}
+		MonoBehaviour target = Engine.AllObjects().Where(g => g.activeInHierarchy)
+			.SelectMany(g => g.components.OfType<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
+		if (target == null)
+			Console.WriteLine("tap: no active " + typeName);
+		else
+			Call(target, method, args);
+	}
+
+	static void Call(MonoBehaviour target, string method, string[] args)
+	{
+		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+		if (m == null)
+		{
+			Console.WriteLine("tap: " + target.GetType().Name + " has no " + method + " taking " + args.Length);
+			return;
+		}
+		object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+		m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, values, null);
+	}
+
+	static object Convert(string word, Type type)
+	{
+		if (type == typeof(GameObject))
+			return GameObject.Find(word);
+		if (type.IsEnum)
+			return Enum.Parse(type, word);
+		return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>The screen: the loaded scene, the music playing, every active label on screen as path: text.</summary>
+	static void Show()
+	{
+		Console.WriteLine("scene: " + Application.loadedLevelName);
+		AudioSource music = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AudioSource>())
+			.FirstOrDefault(a => a != null && a.isPlaying && a.loop && a.clip != null);
+		Console.WriteLine("music: " + (music == null ? "none" : music.clip.name + (AudioListener.volume > 0 ? string.Empty : " (muted)")));
+		Camera cam = UICamera.currentCamera ?? Camera.main;
+		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+		{
+			UILabel label = go.GetComponent<UILabel>();
+			if (label == null || !label.enabled || label.alpha <= 0f || string.IsNullOrEmpty(label.text))
+				continue;
+			Vector3 v = cam == null ? new Vector3(0.5f, 0.5f, 0) : cam.WorldToViewportPoint(go.transform.position);
+			if (v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
+				Console.WriteLine(Path(go.transform) + ": " + label.text.Replace("\n", " / "));
+		}
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,89 @@
+// Starts the game as the player does (same engine stand-in, same Scenes.cs), in a fresh temporary GAME_DATA, with every
+// static of the game and its stand-ins back at its starting value, as in a new process.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+sealed class Game : IDisposable
+{
+	static List<(FieldInfo field, object value, object[] items)> statics;
+	readonly TextWriter console = Console.Out;
+	readonly StringWriter log = new StringWriter();
+	public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>Boots at Init; seed may put files in the data folder first.</summary>
+	public Game(Action<string> seed = null)
+	{
+		ResetStatics();
+		Directory.CreateDirectory(Data);
+		Environment.SetEnvironmentVariable("GAME_DATA", Data);
+		seed?.Invoke(Data);
+		Console.SetOut(log);
+		Engine.Boot("Init", Scenes.Build);
+	}
+
+	public string Log
+	{
+		get { return log.ToString(); }
+	}
+
+	/// <summary>Runs player commands; answers what they printed.</summary>
+	public string Run(params string[] commands)
+	{
+		int from = log.GetStringBuilder().Length;
+		foreach (string c in commands)
+			Commands.Run(c);
+		return log.ToString().Substring(from);
+	}
+
+	public T Find<T>() where T : Component
+	{
+		return Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		Directory.Delete(Data, true);
+	}
+
+	static void ResetStatics()
+	{
+		if (statics == null)
+		{
+			Type[] types = typeof(Engine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+			foreach (Type t in types)
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			statics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral)
+				.Select(f => { object v = f.GetValue(null); return (f, v, IsCollection(v) ? ((IEnumerable)v).Cast<object>().ToArray() : null); })
+				.ToList();
+		}
+		foreach ((FieldInfo field, object value, object[] items) in statics)
+		{
+			if (!field.IsInitOnly)
+				field.SetValue(null, value);
+			if (items == null)
+				continue;
+			value.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(value, null);
+			foreach (object item in items)
+				if (value is IDictionary d)
+					d.Add(((DictionaryEntry)item).Key, ((DictionaryEntry)item).Value);
+				else
+					value.GetType().GetMethod("Add").Invoke(value, new[] { item });
+		}
+	}
+
+	static bool IsCollection(object v)
+	{
+		return v is IEnumerable && !(v is string) && v.GetType().GetMethod("Clear", Type.EmptyTypes) != null;
+	}
+}
