@@ -30,6 +30,13 @@ sealed class Game : IDisposable
 		Engine.Boot("Init", Scenes.Build);
 	}
 
+	/// <summary>Quits and starts again on the same data folder, as a new process.</summary>
+	public void Restart()
+	{
+		ResetStatics();
+		Engine.Boot("Init", Scenes.Build);
+	}
+
 	public string Log
 	{
 		get { return log.ToString(); }
@@ -64,7 +71,7 @@ sealed class Game : IDisposable
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 			statics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				.Where(f => !f.IsLiteral)
-				.Select(f => { object v = f.GetValue(null); return (f, v, IsCollection(v) ? ((IEnumerable)v).Cast<object>().ToArray() : null); })
+				.Select(f => { object v = f.GetValue(null); return (f, v, Items(v)); })
 				.ToList();
 		}
 		foreach ((FieldInfo field, object value, object[] items) in statics)
@@ -82,8 +89,24 @@ sealed class Game : IDisposable
 		}
 	}
 
-	static bool IsCollection(object v)
+	static object[] Items(object v)
 	{
-		return v is IEnumerable && !(v is string) && v.GetType().GetMethod("Clear", Type.EmptyTypes) != null;
+		if (v is IDictionary d)
+		{
+			List<object> entries = new List<object>();
+			for (IDictionaryEnumerator it = d.GetEnumerator(); it.MoveNext();)
+				entries.Add(it.Entry);
+			return entries.ToArray();
+		}
+		if (v is IEnumerable e && !(v is string) && v.GetType().GetMethod("Clear", Type.EmptyTypes) != null)
+			return e.Cast<object>().ToArray();
+		return null;
+	}
+
+	/// <summary>The statics are recorded when the tests load, before any game code runs.</summary>
+	[ModuleInitializer]
+	internal static void RecordStatics()
+	{
+		ResetStatics();
 	}
 }

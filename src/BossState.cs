@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a boss controller is the one in play.
+/// </summary>
+public enum BossState
+{
+	Inactive,
+	Active
+}

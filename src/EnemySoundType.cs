@@ -1,0 +1,9 @@
+/// <summary>
+/// Minion and helper sound effects.
+/// </summary>
+public enum EnemySoundType
+{
+	fly,
+	hit,
+	die
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Interface sound effects.
+/// </summary>
+public enum UIType
+{
+	RequiteRandom,
+	RequiteSuccess
+}
