@@ -107,9 +107,9 @@ static class Commands
 	static void Show()
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName);
-		AudioSource music = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AudioSource>())
-			.FirstOrDefault(a => a != null && a.isPlaying && a.loop && a.clip != null);
-		Console.WriteLine("music: " + (music == null ? "none" : music.clip.name + (AudioListener.volume > 0 ? string.Empty : " (muted)")));
+		string[] music = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AudioSource>())
+			.Where(a => a != null && a.isPlaying && a.loop && a.clip != null).Select(a => a.clip.name).ToArray();
+		Console.WriteLine("music: " + (music.Length == 0 ? "none" : string.Join(", ", music)) + (AudioListener.volume > 0 ? string.Empty : " (muted)"));
 		Camera cam = UICamera.currentCamera ?? Camera.main;
 		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
 		{

@@ -20,6 +20,9 @@ static partial class Scenes
 			case "Title":
 				Title();
 				break;
+			case "Lobby":
+				Lobby();
+				break;
 			default:
 				Debug.LogError("No scene called " + scene);
 				return;
@@ -36,7 +39,25 @@ static partial class Scenes
 		Add<InitController>(root, "InitController").whiteObj = white.gameObject;
 	}
 
+	/// <summary>
+	/// The persistent object (built once: CloudControl keeps it across scenes) with the services every scene reaches
+	/// through Instance, and the start that signs in and opens the lobby.
+	/// </summary>
 	static void Title()
+	{
+		GameObject root = UIRoot();
+		if (CloudControl.Instance == null)
+		{
+			GameObject services = new GameObject("Services");
+			services.AddComponent<CloudControl>();
+			services.AddComponent<NewsController>();
+			services.AddComponent<SoundController>();
+			services.AddComponent<AchievementController>();
+		}
+		Add<TitleController>(root, "TitleController");
+	}
+
+	static void Lobby()
 	{
 		UIRoot();
 	}

@@ -159,7 +159,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip sound)
 		{
-			Engine.WriteLine("sound: " + sound.name);
 		}
 	}
 
@@ -180,11 +179,13 @@ namespace UnityEngine
 		public string text { get; internal set; }
 	}
 
-	/// <summary>Reads the Resources folder copied next to the program.</summary>
+	/// <summary>Reads text from the Resources folder copied next to the program; a sound is a blank placeholder.</summary>
 	public static class Resources
 	{
 		public static T Load<T>(string path) where T : Object
 		{
+			if (typeof(T) == typeof(AudioClip))
+				return new AudioClip { name = path } as T;
 			string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".xml");
 			if (typeof(T) != typeof(TextAsset) || !System.IO.File.Exists(file))
 				return null;
