@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 using NorriLix;
 using Xunit;
 
@@ -7,6 +11,21 @@ public class DataTests
 	static T Config<T>() where T : BentoConfig
 	{
 		return (T)Local.GetConfig(typeof(T));
+	}
+
+	[Fact]
+	public void EveryConfigFileLoadsIntoItsClassWithItsRows()
+	{
+		Type[] configs = typeof(BentoConfig).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BentoConfig))).ToArray();
+		Assert.Equal(16, configs.Length);
+		foreach (Type type in configs)
+		{
+			BentoConfig config = Local.GetConfig(type);
+			Assert.Same(config, Local.GetConfig(type));
+			// XmlSerializer skips elements it does not know: an empty list means the file and the class disagree.
+			foreach (FieldInfo list in type.GetFields().Where(f => typeof(IList).IsAssignableFrom(f.FieldType)))
+				Assert.True(((IList)list.GetValue(config)).Count > 0, type.Name + "." + list.Name + " is empty");
+		}
 	}
 
 	[Fact]
