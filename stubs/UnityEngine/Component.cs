@@ -73,17 +73,17 @@ namespace UnityEngine
 
 		public void CancelInvoke()
 		{
-			Engine.invokes.RemoveAll(i => i.target == this);
+			Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
 		}
 
 		public void CancelInvoke(string methodName)
 		{
-			Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+			Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
 		}
 
 		public bool IsInvoking(string methodName)
 		{
-			return Engine.invokes.Exists(i => i.target == this && i.method == methodName);
+			return Engine.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -94,7 +94,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine)
 		{
 			foreach (Engine.CoroutineState c in Engine.coroutines)
-				if (c.owner == this && c.root == routine)
+				if (ReferenceEquals(c.owner, this) && c.root == routine)
 					c.done = true;
 		}
 	}

@@ -404,7 +404,7 @@ namespace UnityEngine
 					if (mb.enabledSelf)
 						Send(mb, "OnDisable");
 					foreach (CoroutineState co in coroutines)
-						if (co.owner == mb)
+						if (ReferenceEquals(co.owner, mb))
 							co.done = true;
 				}
 			foreach (Transform child in go.transform.children.ToArray())
@@ -427,7 +427,7 @@ namespace UnityEngine
 					if (c is MonoBehaviour mb && mb.awoken && mb.isActiveAndEnabled)
 						Send(mb, "OnDisable");
 					c.destroyed = true;
-					c.owner.components.Remove(c);
+					c.owner.components.RemoveAll(x => ReferenceEquals(x, c));
 				}
 			}
 			Sweep();
@@ -452,8 +452,8 @@ namespace UnityEngine
 					c.destroyed = true;
 			}
 			if (go.transform.parent != null)
-				go.transform.parent.children.Remove(go.transform);
-			roots.Remove(go);
+				go.transform.parent.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+			roots.RemoveAll(r => ReferenceEquals(r, go));
 			persistent.Remove(go);
 		}
 
@@ -585,7 +585,7 @@ namespace UnityEngine
 				{
 					var a = live[i];
 					var b = live[j];
-					if ((a.body == null && b.body == null) || (a.body != null && a.body == b.body))
+					if ((a.body == null && b.body == null) || (a.body != null && ReferenceEquals(a.body, b.body)))
 						continue;
 					if (Math.Abs(a.center.x - b.center.x) < a.half.x + b.half.x && Math.Abs(a.center.y - b.center.y) < a.half.y + b.half.y)
 					{

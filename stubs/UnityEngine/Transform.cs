@@ -89,15 +89,15 @@ namespace UnityEngine
 
 		internal void SetParent(Transform newParent, bool worldPositionStays)
 		{
-			if (newParent == parentValue)
+			if (ReferenceEquals(newParent, parentValue))
 				return;
 			GameObject go = gameObject;
 			bool was = go.activeInHierarchy;
 			Vector3 world = position;
 			if (parentValue != null)
-				parentValue.children.Remove(this);
+				parentValue.children.RemoveAll(c => ReferenceEquals(c, this));
 			else
-				Engine.roots.Remove(go);
+				Engine.roots.RemoveAll(r => ReferenceEquals(r, go));
 			parentValue = newParent;
 			if (newParent != null)
 				newParent.children.Add(this);
