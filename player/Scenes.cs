@@ -103,7 +103,8 @@ static partial class Scenes
 
 	static void FillFields()
 	{
-		foreach (GameObject go in Engine.AllObjects().Concat(prefabs.SelectMany(Tree)).ToList())
+		IEnumerable<GameObject> built = Engine.AllObjects().Where(go => !Engine.persistent.Contains(go.transform.root.gameObject));
+		foreach (GameObject go in built.Concat(prefabs.SelectMany(Tree)).ToList())
 			foreach (Component c in go.components.ToList())
 				if (c is MonoBehaviour && !IsPlaceholderType(c.GetType()))
 					Fill(c, go);
