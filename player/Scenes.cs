@@ -57,11 +57,6 @@ static partial class Scenes
 		Add<TitleController>(root, "TitleController");
 	}
 
-	static void Lobby()
-	{
-		UIRoot();
-	}
-
 	// ---- building blocks ----
 
 	/// <summary>NGUI's root: 2 world units per screen height, with the UI camera.</summary>
@@ -75,11 +70,75 @@ static partial class Scenes
 		return root;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	/// <summary>A child object; with active false it starts hidden (SetActive(true) shows it).</summary>
+	static GameObject Child(GameObject parent, string name, bool active = true)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
+		go.SetActive(active);
 		return go;
+	}
+
+	/// <summary>A panel the code shows by moving it to the origin: it starts far above the screen.</summary>
+	static GameObject Away(GameObject parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		go.transform.localPosition = Vector3.up * 10000;
+		return go;
+	}
+
+	/// <summary>A button wired to a handler of the target, as a scene wires its onClick.</summary>
+	static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+	{
+		UIButton button = Add<UIButton>(parent, name);
+		button.onClick.Add(new EventDelegate(target, method));
+		return button;
+	}
+
+	/// <summary>A one-shot sprite animation, off until the code plays it.</summary>
+	static UISpriteAnimation Effect(GameObject parent, string name)
+	{
+		UISpriteAnimation fx = Add<UISpriteAnimation>(parent, name);
+		fx.loop = false;
+		fx.gameObject.SetActive(false);
+		return fx;
+	}
+
+	/// <summary>A hero's ship: its animation states (normal_idle; pajoy also normal_up, normal_down) and its skill effects.</summary>
+	static CharacterAnimationControl Ship(GameObject parent, PlayerType type)
+	{
+		CharacterAnimationControl ship = Add<CharacterAnimationControl>(parent, type.ToString());
+		ship.playerType = type;
+		ship.animationList = new List<CharacterAnimInfoScript>();
+		foreach (string state in type == PlayerType.pajoy ? new[] { "idle", "up", "down" } : new[] { "idle" })
+		{
+			CharacterAnimInfoScript anim = Add<CharacterAnimInfoScript>(ship.gameObject, "normal_" + state);
+			anim.shipAnim = Add<UISpriteAnimation>(anim.gameObject, "ship");
+			ship.animationList.Add(anim);
+		}
+		GameObject skills = ship.gameObject;
+		ship.noonSkill = new NoonSkillFx
+		{
+			fx1 = Effect(skills, "noonFx1"), fx2 = Effect(skills, "noonFx2"), fx3 = Effect(skills, "noonFx3"),
+			transformAnim = Effect(skills, "noonTransform"), skill = Effect(skills, "noonSkill")
+		};
+		ship.heartRockerSkill = new HeartRockerSkill { skill = Effect(skills, "heartRockerSkill") };
+		ship.nakSkill = new HeartRockerSkill { skill = Effect(skills, "nakSkill") };
+		ship.fireFxAnim = Add<UISpriteAnimation>(skills, "fireFxAnim");
+		ship.fireFxAnim.loop = false;
+		return ship;
+	}
+
+	/// <summary>The five ships of LobbyShowHeroScript, one shown at a time.</summary>
+	static LobbyShowHeroScript ShowHero(GameObject parent, string name)
+	{
+		LobbyShowHeroScript show = Add<LobbyShowHeroScript>(parent, name);
+		show.pajoy = Ship(show.gameObject, PlayerType.pajoy);
+		show.hrk = Ship(show.gameObject, PlayerType.heartrocker);
+		show.nak = Ship(show.gameObject, PlayerType.nak);
+		show.noon = Ship(show.gameObject, PlayerType.noon);
+		show.bear = Ship(show.gameObject, PlayerType.bear);
+		return show;
 	}
 
 	static T Add<T>(GameObject parent, string name) where T : Component

@@ -86,7 +86,7 @@ public class UIDragScrollView : MonoBehaviour
 	public UIScrollView scrollView;
 }
 
-/// <summary>Centres one of its children and tells onCenter which.</summary>
+/// <summary>Centres one of its children (moves itself so that child sits at its parent's origin) and tells onCenter which.</summary>
 public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);
@@ -95,9 +95,10 @@ public class UICenterOnChild : MonoBehaviour
 
 	internal GameObject centeredObject;
 
-	internal void CenterOn(Transform target)
+	public void CenterOn(Transform target)
 	{
 		centeredObject = target.gameObject;
+		transform.localPosition = new Vector3(-target.localPosition.x, -target.localPosition.y, transform.localPosition.z);
 		if (onCenter != null)
 			onCenter(centeredObject);
 	}
