@@ -49,6 +49,12 @@ public class UIToggle : MonoBehaviour
 		started = true;
 		EventDelegate.Execute(onChange);
 	}
+
+	/// <summary>A tap flips it.</summary>
+	void OnClick()
+	{
+		value = !value;
+	}
 }
 
 /// <summary>Lays its active children out in a row (or a column) of cells when repositionNow is set.</summary>

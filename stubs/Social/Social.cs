@@ -103,10 +103,11 @@ namespace NorriLix
 			Later(() => callback(found));
 		}
 
-		/// <summary>Invites every friend on the list.</summary>
+		/// <summary>Invites every friend on the list (the network's invite dialog prints who it went to).</summary>
 		public static void Invite(SocialInviteSuccess callback)
 		{
 			int count = account.friends.Count;
+			Engine.WriteLine("Invite sent to " + count + " friends");
 			if (callback != null)
 				Later(() => callback(count > 0, count));
 		}

@@ -1,0 +1,252 @@
+using System;
+using System.IO;
+using System.Linq;
+using NorriLix;
+using Parse;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The lobby's main screen: boards, mailbox, energy and the way into a run, news, settings, dialogue.</summary>
+public class LobbyTests
+{
+	static readonly long Week = (DateTime.UtcNow - new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.FromDays(7).Ticks;
+	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+	/// <summary>social.json: the player "me" (Mia Ko) with friends f1..fN and the given gift requests.</summary>
+	internal static void Account(string data, int friends, string gifts = "")
+	{
+		string list = string.Join(",", Enumerable.Range(1, friends).Select(i => "{\"id\":\"f" + i + "\",\"firstName\":\"F" + i + "\",\"lastName\":\"L\"}"));
+		File.WriteAllText(Path.Combine(data, "social.json"), "{\"id\":\"me\",\"firstName\":\"Mia\",\"lastName\":\"Ko\",\"friends\":[" + list + "],\"gifts\":[" + gifts + "]}");
+	}
+
+	internal static void Server(string data, string json)
+	{
+		File.WriteAllText(Path.Combine(data, "parse.json"), json);
+	}
+
+	/// <summary>The new player's profile with one field changed.</summary>
+	internal static void Profile(string data, string field, object value)
+	{
+		string xml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PlayerProfile.xml"));
+		File.WriteAllText(Path.Combine(data, "PlayerProfile.xml"), System.Text.RegularExpressions.Regex.Replace(xml, "<" + field + ">.*?</" + field + ">", "<" + field + ">" + value + "</" + field + ">"));
+	}
+
+	static string Score(string uid, int score, long session)
+	{
+		return "{\"uid\":\"" + uid + "\",\"score\":" + score + ",\"first_name\":\"" + uid.ToUpper() + "\",\"last_name\":\"L\",\"network\":\"Facebook\",\"Session\":" + session + "}";
+	}
+
+	/// <summary>The rows a board grid shows, as "name score".</summary>
+	static string[] Rows(UIGrid grid)
+	{
+		return grid.gameObject.GetComponentsInChildren<UserSocialControl>().Select(r => r.nameLabel.text + " " + r.scoreLabel.text).ToArray();
+	}
+
+	static PlayerProfile Player
+	{
+		get { return (PlayerProfile)Local.GetProfile(typeof(PlayerProfile)); }
+	}
+
+	[Fact]
+	public void EnteringTheLobbyKeepsTheLoadingPanelUntilBothBoardsArriveThenOpensTheMainScreen()
+	{
+		using Game game = new Game();
+		while (Application.loadedLevelName != "Lobby")
+			game.Run("wait 0.05");
+		LobbyController lobby = LobbyController.Instance;
+		Assert.True(lobby.loadingPanel.activeSelf);
+		Assert.False(lobby.mainPanel.activeSelf);
+
+		string screen = game.Run("wait 1", "show");
+		Assert.False(lobby.loadingPanel.activeSelf);
+		Assert.True(lobby.mainPanel.activeSelf && lobby.mainBottomPanel.activeSelf);
+		Assert.False(lobby.friendTabBT.isEnabled);
+		Assert.Equal(Vector3.zero, TopUIController.Instance.topPanel.transform.localPosition);
+		Assert.Contains("music: Sound/lobby_bgm", screen);
+		Assert.Contains("TopUI/levelLB: 1", screen);
+		Assert.Contains("TopUI/Energy/energyLB: 5", screen);
+	}
+
+	[Fact]
+	public void TheBoardsShowThisWeeksScoresBestFirstPaddedWithThePlayerAndFriendsAtZero()
+	{
+		using Game game = new Game(data =>
+		{
+			Account(data, 3);
+			Server(data, "{\"Score\":[" + Score("f1", 300, Week) + "," + Score("f2", 500, Week) + "," + Score("f3", 900, Week - 1) + "," + Score("x9", 999, Week) + "],"
+				+ "\"AllTimeScore\":[" + string.Join(",", new[] { 10, 60, 20, 50, 30, 40 }.Select((s, i) => Score("a" + i, s, 0))) + "]}");
+		});
+		game.Run("wait 9");
+		LobbyController lobby = LobbyController.Instance;
+
+		Assert.Equal(new[] { "F2 L 500", "F1 L 300", "Mia Ko 0", "F3 L 0" }, Rows(lobby.topFriendGrid));
+		Assert.Equal(new[] { "X9 L 999", "F2 L 500", "F1 L 300", "Mia Ko 0", "F3 L 0" }, Rows(lobby.topWorldGrid));
+		Assert.Equal(new[] { "A1 L 60", "A3 L 50", "A5 L 40", "A4 L 30", "A2 L 20" }, Rows(lobby.topAllTimeGrid));
+
+		game.Run("tap LobbyController.OpenWorldTab");
+		Assert.Equal(Vector3.zero, lobby.worldPanel.transform.localPosition);
+		Assert.NotEqual(Vector3.zero, lobby.friendPanel.transform.localPosition);
+		Assert.Contains("tap: the button for LobbyController.OpenWorldTab is disabled", game.Run("tap LobbyController.OpenWorldTab"));
+		game.Run("tap LobbyController.OpenAllTimeTab");
+		Assert.Equal(Vector3.zero, lobby.topAllTimePanel.transform.localPosition);
+		Assert.NotEqual(Vector3.zero, lobby.worldPanel.transform.localPosition);
+		game.Run("tap LobbyController.OpenAchievement");
+		Assert.True(lobby.achievementGroup.activeSelf && !lobby.topRankGroup.activeSelf);
+		game.Run("tap LobbyController.OpenTopRank");
+		Assert.True(!lobby.achievementGroup.activeSelf && lobby.topRankGroup.activeSelf);
+	}
+
+	[Fact]
+	public void FriendCountMilestonesPayJewelsOnceAndAreSaved()
+	{
+		using Game game = new Game(data => Account(data, 19));
+		game.Run("wait 9");
+
+		// 19 friends and the player: past 10 (+10) and 20 (+30).
+		Assert.Equal(40, Player.Jewel);
+		Assert.Contains("<FriendCount>20</FriendCount>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
+		Assert.Contains("TopUI/jewelLB: 40", game.Run("show"));
+		game.Restart();
+		game.Run("wait 9");
+		Assert.Equal(40, Player.Jewel);
+	}
+
+	[Fact]
+	public void TheMailboxAcceptsGiftsAHeartGivesEnergyAndARefusedGiftStays()
+	{
+		string Gift(string id, string payload) => "{\"id\":\"f1\",\"firstName\":\"F1\",\"lastName\":\"L\",\"requestId\":\"" + id + "\",\"payload\":\"" + payload + "\"}";
+		using Game game = new Game(data => Account(data, 1, Gift("r1", "Heart") + "," + Gift("r2", "coin") + "," + Gift("r3", "heart") + "," + Gift("r4", "heart")));
+		game.Run("wait 9", "tap LobbyController.OpenMailBox");
+		MailControl[] rows = LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>();
+		Assert.Equal(4, rows.Length);
+		Assert.Equal("F1 L", rows[0].nameLabel.text);
+
+		game.Run("tap MailControl.GetItem", "wait 0.1");
+		Assert.Equal(6, Player.Energy);
+		Assert.Equal(3, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
+		Engine.Call(() => rows[1].GetItem());
+		game.Run("wait 0.1");
+		Assert.Equal(6, Player.Energy);
+		// Another device took r3 first: the server refuses it here and the row stays.
+		Engine.Call(() => NorriLix.Social.AcceptGift("r3", ok => { }));
+		Engine.Call(() => rows[2].GetItem());
+		game.Run("wait 0.1");
+		Assert.Contains("Can't Accept Gift", game.Log);
+		Assert.Equal(2, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
+
+		game.Run("tap LobbyController.AcceptAllGift", "wait 0.1");
+		Assert.Equal(7, Player.Energy);
+		Assert.Single(LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>());
+		game.Run("tap LobbyController.CloseMailBox");
+		Assert.True(LobbyController.Instance.mainGroup.activeSelf && !LobbyController.Instance.mailboxPanel.activeSelf);
+	}
+
+	[Fact]
+	public void InviteSendsTheNetworksInviteToEveryFriend()
+	{
+		using Game game = new Game(data => Account(data, 2));
+		Assert.Contains("Invite sent to 2 friends", game.Run("wait 9", "tap LobbyController.Invite"));
+	}
+
+	[Theory]
+	[InlineData(25, 1, 3)]
+	[InlineData(180, 1, 5)]
+	public void EnergyComesBackOnePerPeriodSinceTheLastUpdateUpToFive(int minutesAgo, int energy, int expected)
+	{
+		using Game game = new Game(data =>
+		{
+			Account(data, 0);
+			Profile(data, "Energy", energy);
+			Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + (Now - minutesAgo * 60) + "}]}");
+		});
+		game.Run("wait 9");
+
+		Assert.Equal(expected, Player.Energy);
+		Assert.Equal(expected + string.Empty, EnergyController.Instance.energyLB.text);
+	}
+
+	[Fact]
+	public void NoRunWithoutEnergy()
+	{
+		using Game game = new Game(data =>
+		{
+			Account(data, 0);
+			Profile(data, "Energy", 0);
+			Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + Now + "}]}");
+		});
+		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
+
+		Assert.False(LobbyController.Instance.powerupPanel.activeSelf);
+	}
+
+	[Fact]
+	public void GoingIntoARunSpendsOneEnergySavesThenLoadsTheRun()
+	{
+		using Game game = new Game();
+		game.Run("wait 9", "tap EnergyController.ShowPurchaseHeart");
+		Assert.Equal(Vector3.zero, EnergyController.Instance.purchaseEnergyPanel.transform.localPosition);
+		game.Run("tap EnergyController.ClosePurchaseHeart", "tap LobbyController.ShowPowerupPopup");
+		Assert.True(LobbyController.Instance.powerupPanel.activeSelf);
+
+		game.Run("tap LobbyController.GoToGamePlay", "wait 0.1");
+		Assert.Equal("RobotChick1", Application.loadedLevelName);
+		ParseObject save = ParseObject.GetQuery("Save").WhereEqualTo("uid", NorriLix.Social.UserID).FirstAsync().Result;
+		Assert.Contains("<Energy>4</Energy>", save.Get<string>("PlayerProfile"));
+	}
+
+	[Fact]
+	public void TheNewsImageShowsWhenTheLobbyOpensAndHides()
+	{
+		string file = "{\"__type\":\"File\",\"name\":\"sale.png\",\"url\":\"sale.png\"}";
+		using Game game = new Game(data =>
+		{
+			File.WriteAllText(Path.Combine(data, "sale.png"), string.Empty);
+			Server(data, "{\"News\":[{\"active\":true,\"image\":" + file + "}]}");
+		});
+		game.Run("wait 9");
+		NewsUIController news = NewsUIController.Instance;
+
+		Assert.Equal(Vector3.zero, news.newsPanel.transform.localPosition);
+		Assert.Equal("sale", news.texture.mainTexture.name);
+		game.Run("tap NewsUIController.HideNewsPanel");
+		Assert.NotEqual(Vector3.zero, news.newsPanel.transform.localPosition);
+	}
+
+	[Fact]
+	public void TheSoundSettingIsKeptAcrossARestart()
+	{
+		using Game game = new Game();
+		game.Run("wait 9", "tap SettingController.OpenSetting");
+		Assert.Equal(Vector3.zero, SettingController.Instance.settingPanel.transform.localPosition);
+		game.Run("tap UIToggle.OnClick", "tap SettingController.CloseSetting");
+		Assert.Equal(0f, AudioListener.volume);
+		Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
+
+		game.Restart();
+		Assert.Contains("(muted)", game.Run("wait 9", "show"));
+		Assert.False(SettingController.Instance.soundTG.value);
+	}
+
+	[Fact]
+	public void TheStoryDialoguePopupsAndDevelopmentKeys()
+	{
+		using Game game = new Game();
+		game.Run("wait 9", "tap LobbyDialogueController.Next", "wait 0.1");
+		LobbyDialogueController dialogue = LobbyDialogueController.Instance;
+		string page = dialogue.dialogueList[1];
+		Assert.StartsWith(dialogue.dialogueLB.text, page);
+		Assert.NotEqual(page, dialogue.dialogueLB.text);
+		game.Run("tap LobbyDialogueController.Next", "wait 0.1");
+		Assert.Equal(page, dialogue.dialogueLB.text);
+		game.Run("tap LobbyDialogueController.Skip");
+		Assert.NotEqual(Vector3.zero, dialogue.dialoguePanel.transform.localPosition);
+
+		game.Run("tap LobbyController.OpenPopup Hello");
+		Assert.True(LobbyController.Instance.popupPanel.activeSelf);
+		Assert.Equal("Hello", LobbyController.Instance.popupLB.text);
+		game.Run("tap LobbyController.CloseSuccessPanel", "key E", "key M");
+		Assert.False(LobbyController.Instance.popupPanel.activeSelf);
+		Assert.Equal(15, Player.Energy);
+		Assert.Equal(1000, Player.Jewel);
+	}
+}
