@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -49,6 +50,11 @@ sealed class Game : IDisposable
 		foreach (string c in commands)
 			Commands.Run(c);
 		return log.ToString().Substring(from);
+	}
+
+	public static NorriLix.PlayerProfile Player
+	{
+		get { return (NorriLix.PlayerProfile)NorriLix.Local.GetProfile(typeof(NorriLix.PlayerProfile)); }
 	}
 
 	public T Find<T>() where T : Component
@@ -108,5 +114,33 @@ sealed class Game : IDisposable
 	internal static void RecordStatics()
 	{
 		ResetStatics();
+	}
+}
+
+/// <summary>What a test puts in the data folder before the game starts.</summary>
+static class Seed
+{
+	/// <summary>social.json: the player "me" (Mia Ko) with friends f1..fN and the given gift requests.</summary>
+	internal static void Account(string data, int friends, string gifts = "")
+	{
+		string list = string.Join(",", Enumerable.Range(1, friends).Select(i => "{\"id\":\"f" + i + "\",\"firstName\":\"F" + i + "\",\"lastName\":\"L\"}"));
+		File.WriteAllText(Path.Combine(data, "social.json"), "{\"id\":\"me\",\"firstName\":\"Mia\",\"lastName\":\"Ko\",\"friends\":[" + list + "],\"gifts\":[" + gifts + "]}");
+	}
+
+	internal static void Server(string data, string json)
+	{
+		File.WriteAllText(Path.Combine(data, "parse.json"), json);
+	}
+
+	/// <summary>The new player's profile with some elements' content replaced: field, inner XML, field, inner XML...</summary>
+	internal static void Profile(string data, params object[] fieldsAndValues)
+	{
+		string xml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PlayerProfile.xml"));
+		for (int i = 0; i < fieldsAndValues.Length; i += 2)
+		{
+			string field = (string)fieldsAndValues[i];
+			xml = Regex.Replace(xml, "<" + field + " />|<" + field + ">.*?</" + field + ">", "<" + field + ">" + fieldsAndValues[i + 1] + "</" + field + ">", RegexOptions.Singleline);
+		}
+		File.WriteAllText(Path.Combine(data, "PlayerProfile.xml"), xml);
 	}
 }

@@ -12,25 +12,6 @@ public class LobbyTests
 	static readonly long Week = (DateTime.UtcNow - new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.FromDays(7).Ticks;
 	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-	/// <summary>social.json: the player "me" (Mia Ko) with friends f1..fN and the given gift requests.</summary>
-	internal static void Account(string data, int friends, string gifts = "")
-	{
-		string list = string.Join(",", Enumerable.Range(1, friends).Select(i => "{\"id\":\"f" + i + "\",\"firstName\":\"F" + i + "\",\"lastName\":\"L\"}"));
-		File.WriteAllText(Path.Combine(data, "social.json"), "{\"id\":\"me\",\"firstName\":\"Mia\",\"lastName\":\"Ko\",\"friends\":[" + list + "],\"gifts\":[" + gifts + "]}");
-	}
-
-	internal static void Server(string data, string json)
-	{
-		File.WriteAllText(Path.Combine(data, "parse.json"), json);
-	}
-
-	/// <summary>The new player's profile with one field changed.</summary>
-	internal static void Profile(string data, string field, object value)
-	{
-		string xml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PlayerProfile.xml"));
-		File.WriteAllText(Path.Combine(data, "PlayerProfile.xml"), System.Text.RegularExpressions.Regex.Replace(xml, "<" + field + ">.*?</" + field + ">", "<" + field + ">" + value + "</" + field + ">"));
-	}
-
 	static string Score(string uid, int score, long session)
 	{
 		return "{\"uid\":\"" + uid + "\",\"score\":" + score + ",\"first_name\":\"" + uid.ToUpper() + "\",\"last_name\":\"L\",\"network\":\"Facebook\",\"Session\":" + session + "}";
@@ -40,11 +21,6 @@ public class LobbyTests
 	static string[] Rows(UIGrid grid)
 	{
 		return grid.gameObject.GetComponentsInChildren<UserSocialControl>().Select(r => r.nameLabel.text + " " + r.scoreLabel.text).ToArray();
-	}
-
-	static PlayerProfile Player
-	{
-		get { return (PlayerProfile)Local.GetProfile(typeof(PlayerProfile)); }
 	}
 
 	[Fact]
@@ -72,8 +48,8 @@ public class LobbyTests
 	{
 		using Game game = new Game(data =>
 		{
-			Account(data, 3);
-			Server(data, "{\"Score\":[" + Score("f1", 300, Week) + "," + Score("f2", 500, Week) + "," + Score("f3", 900, Week - 1) + "," + Score("x9", 999, Week) + "],"
+			Seed.Account(data, 3);
+			Seed.Server(data, "{\"Score\":[" + Score("f1", 300, Week) + "," + Score("f2", 500, Week) + "," + Score("f3", 900, Week - 1) + "," + Score("x9", 999, Week) + "],"
 				+ "\"AllTimeScore\":[" + string.Join(",", new[] { 10, 60, 20, 50, 30, 40 }.Select((s, i) => Score("a" + i, s, 0))) + "]}");
 		});
 		game.Run("wait 9");
@@ -99,34 +75,34 @@ public class LobbyTests
 	[Fact]
 	public void FriendCountMilestonesPayJewelsOnceAndAreSaved()
 	{
-		using Game game = new Game(data => Account(data, 19));
+		using Game game = new Game(data => Seed.Account(data, 19));
 		game.Run("wait 9");
 
 		// 19 friends and the player: past 10 (+10) and 20 (+30).
-		Assert.Equal(40, Player.Jewel);
+		Assert.Equal(40, Game.Player.Jewel);
 		Assert.Contains("<FriendCount>20</FriendCount>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
 		Assert.Contains("TopUI/jewelLB: 40", game.Run("show"));
 		game.Restart();
 		game.Run("wait 9");
-		Assert.Equal(40, Player.Jewel);
+		Assert.Equal(40, Game.Player.Jewel);
 	}
 
 	[Fact]
 	public void TheMailboxAcceptsGiftsAHeartGivesEnergyAndARefusedGiftStays()
 	{
 		string Gift(string id, string payload) => "{\"id\":\"f1\",\"firstName\":\"F1\",\"lastName\":\"L\",\"requestId\":\"" + id + "\",\"payload\":\"" + payload + "\"}";
-		using Game game = new Game(data => Account(data, 1, Gift("r1", "Heart") + "," + Gift("r2", "coin") + "," + Gift("r3", "heart") + "," + Gift("r4", "heart")));
+		using Game game = new Game(data => Seed.Account(data, 1, Gift("r1", "Heart") + "," + Gift("r2", "coin") + "," + Gift("r3", "heart") + "," + Gift("r4", "heart")));
 		game.Run("wait 9", "tap LobbyController.OpenMailBox");
 		MailControl[] rows = LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>();
 		Assert.Equal(4, rows.Length);
 		Assert.Equal("F1 L", rows[0].nameLabel.text);
 
 		game.Run("tap MailControl.GetItem", "wait 0.1");
-		Assert.Equal(6, Player.Energy);
+		Assert.Equal(6, Game.Player.Energy);
 		Assert.Equal(3, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
 		Engine.Call(() => rows[1].GetItem());
 		game.Run("wait 0.1");
-		Assert.Equal(6, Player.Energy);
+		Assert.Equal(6, Game.Player.Energy);
 		// Another device took r3 first: the server refuses it here and the row stays.
 		Engine.Call(() => NorriLix.Social.AcceptGift("r3", ok => { }));
 		Engine.Call(() => rows[2].GetItem());
@@ -135,7 +111,7 @@ public class LobbyTests
 		Assert.Equal(2, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
 
 		game.Run("tap LobbyController.AcceptAllGift", "wait 0.1");
-		Assert.Equal(7, Player.Energy);
+		Assert.Equal(7, Game.Player.Energy);
 		Assert.Single(LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>());
 		game.Run("tap LobbyController.CloseMailBox");
 		Assert.True(LobbyController.Instance.mainGroup.activeSelf && !LobbyController.Instance.mailboxPanel.activeSelf);
@@ -144,7 +120,7 @@ public class LobbyTests
 	[Fact]
 	public void InviteSendsTheNetworksInviteToEveryFriend()
 	{
-		using Game game = new Game(data => Account(data, 2));
+		using Game game = new Game(data => Seed.Account(data, 2));
 		Assert.Contains("Invite sent to 2 friends", game.Run("wait 9", "tap LobbyController.Invite"));
 	}
 
@@ -155,13 +131,13 @@ public class LobbyTests
 	{
 		using Game game = new Game(data =>
 		{
-			Account(data, 0);
-			Profile(data, "Energy", energy);
-			Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + (Now - minutesAgo * 60) + "}]}");
+			Seed.Account(data, 0);
+			Seed.Profile(data, "Energy", energy);
+			Seed.Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + (Now - minutesAgo * 60) + "}]}");
 		});
 		game.Run("wait 9");
 
-		Assert.Equal(expected, Player.Energy);
+		Assert.Equal(expected, Game.Player.Energy);
 		Assert.Equal(expected + string.Empty, EnergyController.Instance.energyLB.text);
 	}
 
@@ -170,9 +146,9 @@ public class LobbyTests
 	{
 		using Game game = new Game(data =>
 		{
-			Account(data, 0);
-			Profile(data, "Energy", 0);
-			Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + Now + "}]}");
+			Seed.Account(data, 0);
+			Seed.Profile(data, "Energy", 0);
+			Seed.Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + Now + "}]}");
 		});
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
 
@@ -201,7 +177,7 @@ public class LobbyTests
 		using Game game = new Game(data =>
 		{
 			File.WriteAllText(Path.Combine(data, "sale.png"), string.Empty);
-			Server(data, "{\"News\":[{\"active\":true,\"image\":" + file + "}]}");
+			Seed.Server(data, "{\"News\":[{\"active\":true,\"image\":" + file + "}]}");
 		});
 		game.Run("wait 9");
 		NewsUIController news = NewsUIController.Instance;
@@ -246,7 +222,7 @@ public class LobbyTests
 		Assert.Equal("Hello", LobbyController.Instance.popupLB.text);
 		game.Run("tap LobbyController.CloseSuccessPanel", "key E", "key M");
 		Assert.False(LobbyController.Instance.popupPanel.activeSelf);
-		Assert.Equal(15, Player.Energy);
-		Assert.Equal(1000, Player.Jewel);
+		Assert.Equal(15, Game.Player.Energy);
+		Assert.Equal(1000, Game.Player.Jewel);
 	}
 }

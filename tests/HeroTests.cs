@@ -1,0 +1,229 @@
+using System.IO;
+using System.Linq;
+using NorriLix;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The lobby's heroes and boosts: the roster, buying, choosing, upgrading, the heroes on show, the boost shop.</summary>
+public class HeroTests
+{
+	/// <summary>An owned hero at level 1 with its bought steps and caps (atk, hp, energy).</summary>
+	static string Hero(string nameId, int natk = 0, int nhp = 0, int nenergy = 0)
+	{
+		return "<HeroProfileData ID=\"" + nameId + "_1\" NameID=\"" + nameId + "\"><Level>1</Level><Exp>0</Exp><Natk>" + natk + "</Natk><Nhp>" + nhp
+			+ "</Nhp><Nenergy>" + nenergy + "</Nenergy><MaxNatk>1</MaxNatk><MaxNhp>1</MaxNhp><MaxNenergy>1</MaxNenergy></HeroProfileData>";
+	}
+
+	static string Items(params (string id, int amount)[] items)
+	{
+		return string.Concat(items.Select(i => "<InventoryItemData ID=\"" + i.id + "\"><Amount>" + i.amount + "</Amount></InventoryItemData>"));
+	}
+
+	static BaseHeroInfoScript Card(string nameId)
+	{
+		return BaseController.Instance.heroInfoList.Single(c => c.nameId == nameId);
+	}
+
+	static string SavedProfile(Game game)
+	{
+		return File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml"));
+	}
+
+	[Fact]
+	public void TheRosterShowsEachHerosNameLevelSkillStatBarsAndTheStepsLeft()
+	{
+		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Hero("noon", natk: 1, nenergy: 1)));
+		game.Run("wait 9", "tap LobbyController.OpenBase");
+		BaseController roster = BaseController.Instance;
+
+		// pajoy, not owned: its level 1 row times its base stats, no level, no upgrades.
+		Assert.Equal("Pajoy", roster.heroNameLB.text);
+		Assert.Equal("Shield: blocks the next 3 hits.", roster.heroSkillDescLB.text);
+		Assert.False(roster.heroLevelGroup.activeSelf);
+		Assert.Equal(new[] { 0.2f, 0.24f, 0.48f }, new[] { roster.atkPB.value, roster.hpPB.value, roster.energyPB.value }.Select(v => (float)System.Math.Round(v, 3)));
+		Assert.False(roster.atkPlusBT.isEnabled || roster.hpPlusBT.isEnabled || roster.energyPlusBT.isEnabled);
+		Assert.False(roster.prevHeroBT.gameObject.activeSelf);
+
+		// noon, owned with one attack step bought: (2 + 1) x 2 / 20; only hp has a step left.
+		game.Run("tap BaseController.NextHero");
+		Assert.Equal("Noon", roster.heroNameLB.text);
+		Assert.Equal("Level: 1", roster.heroLevelLB.text);
+		Assert.Equal(new[] { 0.3f, 0.18f, 0.44f }, new[] { roster.atkPB.value, roster.hpPB.value, roster.energyPB.value }.Select(v => (float)System.Math.Round(v, 3)));
+		Assert.Equal(new[] { false, true, false }, new[] { roster.atkPlusBT.isEnabled, roster.hpPlusBT.isEnabled, roster.energyPlusBT.isEnabled });
+		Assert.Contains("basePanel/heroNameLB: Noon", game.Run("show"));
+
+		// A swipe that centres the last card shows that hero; next hides at the end.
+		Engine.Call(() => roster.centerOnChild.CenterOn(Card("bear").transform));
+		Assert.Equal("Bear", roster.heroNameLB.text);
+		Assert.False(roster.nextHeroBT.gameObject.activeSelf);
+		game.Run("tap BaseController.PrevHero", "tap BaseController.OpenProfile");
+		Assert.Equal("Nak", roster.profileNameLB.text);
+		Assert.Equal("A sharpshooter who fires three bullets at once.", roster.profileDetailLB.text);
+		game.Run("tap BaseController.CloseProfile", "tap LobbyController.CloseBase");
+		Assert.False(roster.basePanel.activeSelf || roster.profilePanel.activeSelf);
+		Assert.True(LobbyController.Instance.mainPanel.activeSelf);
+	}
+
+	[Fact]
+	public void BuyingAHeroTakesTheJewelsAddsItAtLevelOneAndSaves()
+	{
+		using Game game = new Game(data => Seed.Profile(data, "Jewel", 40));
+		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseHeroInfoScript.BuyHero");
+		BaseBuyHeroPopup popup = BaseBuyHeroPopup.Instance;
+		Assert.Equal(Vector3.zero, popup.baseHeroPanel.transform.localPosition);
+		Assert.Equal("30", popup.coseLB.text);
+
+		game.Run("tap BaseBuyHeroPopup.Buy");
+		Assert.Equal("10", TopUIController.Instance.jewelLB.text);
+		Assert.Contains("<HeroProfileData ID=\"pajoy_1\" NameID=\"pajoy\">", SavedProfile(game));
+		Assert.True(Card("pajoy").selectBT.gameObject.activeSelf && !Card("pajoy").buyBT.gameObject.activeSelf);
+		Assert.Equal(2, AchievementController.Instance.ObjectToAchievementDataDic["HaveCharacter"].Amount);
+		Assert.NotEqual(Vector3.zero, popup.baseHeroPanel.transform.localPosition);
+
+		// heartrocker costs 50: the popup's button is off.
+		game.Run("tap BaseHeroInfoScript.BuyHero");
+		Assert.Equal("50", popup.coseLB.text);
+		Assert.Contains("disabled", game.Run("tap BaseBuyHeroPopup.Buy"));
+		Assert.Equal(10, Game.Player.Jewel);
+	}
+
+	[Fact]
+	public void UpToThreeHeroesAreChosenAFourthDropsTheOldestAndTheLastOneStays()
+	{
+		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Hero("noon") + Hero("pajoy") + Hero("nak") + Hero("bear")));
+		game.Run("wait 9", "tap LobbyController.OpenBase");
+
+		foreach (string hero in new[] { "pajoy", "nak" })
+			Engine.Call(() => Card(hero).SelectUnSelectHero());
+		Assert.Equal(new[] { "noon", "pajoy", "nak" }, Game.Player.SelectedHeroList);
+		Assert.Equal("3", Card("nak").selectNumberLB.text);
+
+		Engine.Call(() => Card("bear").SelectUnSelectHero());
+		Assert.Equal(new[] { "pajoy", "nak", "bear" }, Game.Player.SelectedHeroList);
+		Assert.False(Card("noon").selectNumberGroup.activeSelf);
+		Assert.Equal(new[] { "1", "2", "3" }, new[] { "pajoy", "nak", "bear" }.Select(h => Card(h).selectNumberLB.text));
+
+		foreach (string hero in new[] { "pajoy", "nak", "bear" })
+			Engine.Call(() => Card(hero).SelectUnSelectHero());
+		Assert.Equal(new[] { "bear" }, Game.Player.SelectedHeroList);
+		Assert.Equal("1", Card("bear").selectNumberLB.text);
+	}
+
+	[Fact]
+	public void UpgradingAStepTakesTheRecipesMaterialsAndMoneyThenSaves()
+	{
+		using Game game = new Game(data => Seed.Profile(data, "Money", 150, "InventoryHeroList", Hero("noon"), "InventoryMatList", Items(("bolt", 2), ("gear", 1))));
+		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
+		BaseController roster = BaseController.Instance;
+		Assert.Equal(new[] { "bolt", "bolt", "gear" }, new[] { roster.mat1Spr, roster.mat2Spr, roster.mat3Spr }.Select(s => s.spriteName));
+		Assert.False(roster.mat4Spr.gameObject.activeSelf);
+		Assert.Equal("100", roster.upgradeLB.text);
+
+		game.Run("tap BaseController.Upgrade");
+		Assert.Equal("Success! \n You got 1 Attack", LobbyController.Instance.popupLB.text);
+		Assert.Equal(50, Game.Player.Money);
+		Assert.All(Game.Player.InventoryMatList, m => Assert.Equal(0, m.Amount));
+		Assert.Contains("<Natk>1</Natk>", SavedProfile(game));
+		Assert.False(roster.atkPlusBT.isEnabled || roster.matRequirePopupPanel.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(1, 150)]
+	[InlineData(2, 99)]
+	public void TheUpgradeButtonNeedsEveryMaterialCountedWithItsDuplicatesAndTheMoney(int bolts, int money)
+	{
+		using Game game = new Game(data => Seed.Profile(data, "Money", money, "InventoryHeroList", Hero("noon"), "InventoryMatList", Items(("bolt", bolts), ("gear", 1))));
+		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
+		BaseController roster = BaseController.Instance;
+
+		Assert.False(roster.upgradeBT.isEnabled);
+		Assert.Equal(bolts == 2 ? Color.white : Color.gray, roster.mat2Spr.color);
+		Assert.Equal(Color.white, roster.mat1Spr.color);
+	}
+
+	[Fact]
+	public void TheChosenHeroesTakeTurnsOnTheMainScreen()
+	{
+		using Game game = new Game(data => Seed.Profile(data, "SelectedHeroList", "<NameID>noon</NameID><NameID>pajoy</NameID>", "InventoryHeroList", Hero("noon") + Hero("pajoy")));
+		game.Run("wait 9");
+		ShowSelectedHero show = ShowSelectedHero.Instance;
+		Assert.Equal("noon", show.heroNameLB.text);
+		Assert.True(show.nextHeroBT.isEnabled && show.prevHeroBT.isEnabled);
+
+		game.Run("wait 16");
+		Assert.Equal("pajoy", show.heroNameLB.text);
+		game.Run("tap ShowSelectedHero.NextHero", "wait 1");
+		Assert.Equal("noon", show.heroNameLB.text);
+		game.Run("tap ShowSelectedHero.PrevHero", "wait 1");
+		Assert.Equal("pajoy", show.heroNameLB.text);
+	}
+
+	[Fact]
+	public void WithOneChosenHeroBothArrowsAreOff()
+	{
+		using Game game = new Game();
+		game.Run("wait 9");
+
+		Assert.False(ShowSelectedHero.Instance.nextHeroBT.isEnabled || ShowSelectedHero.Instance.prevHeroBT.isEnabled);
+	}
+
+	[Fact]
+	public void BoostsUpgradeWithMoneyUpToThePlayersLevelAndConsumablesAreBoughtOnceUnlocked()
+	{
+		using Game game = new Game(data =>
+		{
+			Seed.Account(data, 3);
+			Seed.Profile(data, "Money", 1000, "Exp", 150, "InventoryBoostupList", Items(("epu", 1)));
+		});
+		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap PowerUpBTInfo.ClickButton");
+		PowerUpController power = PowerUpController.Instance;
+		Assert.Equal("Player exp +1% after every run.", power.detailLB.text);
+		Assert.Equal("100", power.upgradeCostLB.text);
+		Assert.False(power.buyBT.gameObject.activeSelf || power.inviteBT.gameObject.activeSelf);
+
+		// Player level 2: one more level, then the cap.
+		game.Run("tap PowerUpController.Buy");
+		Assert.Equal(900, Game.Player.Money);
+		Assert.Equal(2, Game.Player.GetBoostItemByID("epu").Amount);
+		Assert.Equal("2", power.powerupBTList[0].amountLB.text);
+		Assert.False(power.upgradeBT.gameObject.activeSelf);
+
+		PowerUpBTInfo shield = power.powerupBTList.Single(b => b.id == "shield");
+		Engine.Call(shield.ClickButton);
+		Assert.True(power.inviteBT.gameObject.activeSelf && !power.buyBT.gameObject.activeSelf);
+		game.Run("tap PowerUpController.Invite", "wait 0.1");
+		Assert.True(power.buyBT.gameObject.activeSelf && power.buyBT.isEnabled);
+		Assert.Equal("30days 00:00:00", power.timeoutLB.text);
+		game.Run("wait 1");
+		Assert.Equal("29days 23:59:59", power.timeoutLB.text);
+		game.Run("tap PowerUpController.Buy");
+		Assert.Equal(700, Game.Player.Money);
+		Assert.Equal(1, Game.Player.GetBoostItemByID("shield").Amount);
+		Assert.Contains("<InventoryItemData ID=\"shield\">", SavedProfile(game));
+		game.Run("tap LobbyController.ClosePowerup");
+		Assert.False(LobbyController.Instance.powerupPanel.activeSelf);
+	}
+
+	[Fact]
+	public void AConsumableUnlocksAtThreeInvitesAndLocksAgainAtExpiry()
+	{
+		using Game game = new Game(data => Seed.Account(data, 2));
+		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
+		PowerUpController power = PowerUpController.Instance;
+		PowerUpBTInfo fuel = power.powerupBTList.Single(b => b.id == "fuel");
+		Engine.Call(fuel.ClickButton);
+
+		game.Run("tap PowerUpController.Invite", "wait 0.1");
+		Assert.Equal(2, Game.Player.BUFuelCount);
+		Assert.True(power.inviteBT.gameObject.activeSelf);
+		game.Run("tap PowerUpController.Invite", "wait 0.1");
+		Assert.Equal(CloudControl.Instance.DateTime.AddDays(30).Ticks, Game.Player.BUFuelCount, (double)System.TimeSpan.TicksPerSecond);
+		Assert.True(power.buyBT.gameObject.activeSelf);
+
+		Game.Player.BUFuelCount = CloudControl.Instance.DateTime.AddSeconds(2).Ticks;
+		Engine.Call(fuel.ClickButton);
+		game.Run("wait 3");
+		Assert.Equal(0, Game.Player.BUFuelCount);
+		Assert.True(power.inviteBT.gameObject.activeSelf && !power.buyBT.gameObject.activeSelf);
+	}
+}
