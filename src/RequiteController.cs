@@ -189,6 +189,7 @@ public class RequiteController : MonoBehaviour
 				requiteStorePanelObj.SetActive(false);
 				requiteDetailPanelObj.SetActive(false);
 				requiteRewardPanelObj.SetActive(false);
+				requiteShowRewardPanelObj.SetActive(false);
 				
 				UpdateRequiteNoti();
 		}

@@ -132,6 +132,12 @@ static class Seed
 		File.WriteAllText(Path.Combine(data, "parse.json"), json);
 	}
 
+	/// <summary>Profile inventory entries (materials, boosts).</summary>
+	internal static string Items(params (string id, int amount)[] items)
+	{
+		return string.Concat(items.Select(i => "<InventoryItemData ID=\"" + i.id + "\"><Amount>" + i.amount + "</Amount></InventoryItemData>"));
+	}
+
 	/// <summary>The new player's profile with some elements' content replaced: field, inner XML, field, inner XML...</summary>
 	internal static void Profile(string data, params object[] fieldsAndValues)
 	{

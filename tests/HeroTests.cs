@@ -14,11 +14,6 @@ public class HeroTests
 			+ "</Nhp><Nenergy>" + nenergy + "</Nenergy><MaxNatk>1</MaxNatk><MaxNhp>1</MaxNhp><MaxNenergy>1</MaxNenergy></HeroProfileData>";
 	}
 
-	static string Items(params (string id, int amount)[] items)
-	{
-		return string.Concat(items.Select(i => "<InventoryItemData ID=\"" + i.id + "\"><Amount>" + i.amount + "</Amount></InventoryItemData>"));
-	}
-
 	static BaseHeroInfoScript Card(string nameId)
 	{
 		return BaseController.Instance.heroInfoList.Single(c => c.nameId == nameId);
@@ -112,7 +107,7 @@ public class HeroTests
 	[Fact]
 	public void UpgradingAStepTakesTheRecipesMaterialsAndMoneyThenSaves()
 	{
-		using Game game = new Game(data => Seed.Profile(data, "Money", 150, "InventoryHeroList", Hero("noon"), "InventoryMatList", Items(("bolt", 2), ("gear", 1))));
+		using Game game = new Game(data => Seed.Profile(data, "Money", 150, "InventoryHeroList", Hero("noon"), "InventoryMatList", Seed.Items(("bolt", 2), ("gear", 1))));
 		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
 		BaseController roster = BaseController.Instance;
 		Assert.Equal(new[] { "bolt", "bolt", "gear" }, new[] { roster.mat1Spr, roster.mat2Spr, roster.mat3Spr }.Select(s => s.spriteName));
@@ -132,7 +127,7 @@ public class HeroTests
 	[InlineData(2, 99)]
 	public void TheUpgradeButtonNeedsEveryMaterialCountedWithItsDuplicatesAndTheMoney(int bolts, int money)
 	{
-		using Game game = new Game(data => Seed.Profile(data, "Money", money, "InventoryHeroList", Hero("noon"), "InventoryMatList", Items(("bolt", bolts), ("gear", 1))));
+		using Game game = new Game(data => Seed.Profile(data, "Money", money, "InventoryHeroList", Hero("noon"), "InventoryMatList", Seed.Items(("bolt", bolts), ("gear", 1))));
 		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
 		BaseController roster = BaseController.Instance;
 
@@ -173,7 +168,7 @@ public class HeroTests
 		using Game game = new Game(data =>
 		{
 			Seed.Account(data, 3);
-			Seed.Profile(data, "Money", 1000, "Exp", 150, "InventoryBoostupList", Items(("epu", 1)));
+			Seed.Profile(data, "Money", 1000, "Exp", 150, "InventoryBoostupList", Seed.Items(("epu", 1)));
 		});
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap PowerUpBTInfo.ClickButton");
 		PowerUpController power = PowerUpController.Instance;
