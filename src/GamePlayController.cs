@@ -258,7 +258,7 @@ public class GamePlayController : MonoBehaviour
 	/// <summary>
 	/// Sequence: the hero walks in, an optional round banner shows, 1.5 s pass, then the stage
 	/// banner and boss walk-in, then 5 s. After that come the prison animation or the bullets and
-	/// HP bar, which end in StartGame.
+	/// the boss dialogue, whose close starts the HP bar, which ends in StartGame.
 	/// </summary>
 	IEnumerator AnimateStartGame ()
 	{
@@ -309,7 +309,7 @@ public class GamePlayController : MonoBehaviour
 	void SetBulletAndHpbar()
 	{
 		StartBulletController.Instance.SetActiveStartItem();
-		AnimateHPBossBar();
+		GamePlayDialogueController.Instance.OpenDialogue(currentBossData.Name);
 	}
 
 	/// <summary>

@@ -83,6 +83,10 @@ public class SoundController : MonoBehaviour {
 		PlayOneShot(_boss + "_enemy_" + _type);
 	}
 
+	public void PlayEnemyAssistSfx (EnemyAssistType _assist, EnemySoundType _type) {
+		PlayOneShot(_assist + "_" + _type);
+	}
+
 	public void PlayUISFX (UIType _type) {
 		PlayOneShot(_type.ToString());
 	}

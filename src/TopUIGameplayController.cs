@@ -187,6 +187,8 @@ public class TopUIGameplayController : MonoBehaviour {
 
 	public void ShowBossName(string _name, string _cnt)
 	{
+		bossNameLB.text = _name + " " + _cnt;
+		bossNameGroup.SetActive (true);
 	}
 
 	public void StartGameAnimateHPBossBar(string _sprName, int maxHP, TopUICallback _callback)

@@ -145,7 +145,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		B, E, H, M, R, S, Y, Space, LeftShift
+		B, E, H, M, R, S, Y, Space, LeftShift, UpArrow, DownArrow
 	}
 
 	/// <summary>Keys are fed by the host.</summary>
