@@ -12,6 +12,7 @@ static partial class Scenes
 	internal static void Build(string scene)
 	{
 		prefabs.Clear();
+		leftNull.Clear();
 		switch (scene)
 		{
 			case "Init":
@@ -22,6 +23,9 @@ static partial class Scenes
 				break;
 			case "Lobby":
 				Lobby();
+				break;
+			case "RobotChick1":
+				RobotChick1();
 				break;
 			default:
 				Debug.LogError("No scene called " + scene);
@@ -169,12 +173,20 @@ static partial class Scenes
 					Fill(c, go);
 	}
 
+	static readonly List<(object owner, string field)> leftNull = new List<(object, string)>();
+
+	/// <summary>A field the scene leaves null, because the code assigns it at run time or tests it for null.</summary>
+	static void LeaveNull(object owner, string field)
+	{
+		leftNull.Add((owner, field));
+	}
+
 	static void Fill(object owner, GameObject go)
 	{
 		foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			object value = f.GetValue(owner);
-			if (value == null && IsPlaceholderType(f.FieldType))
+			if (value == null && IsPlaceholderType(f.FieldType) && !leftNull.Contains((owner, f.Name)))
 			{
 				GameObject blank = Child(go, f.Name);
 				f.SetValue(owner, f.FieldType == typeof(GameObject) ? blank : f.FieldType == typeof(Transform) ? blank.transform : blank.AddComponent(f.FieldType));
