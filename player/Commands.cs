@@ -103,7 +103,7 @@ static class Commands
 		return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>The screen: the loaded scene, the music playing, every active label on screen as path: text.</summary>
+	/// <summary>The screen: the loaded scene, the music playing, every active label on screen as path: text, and every bar as path: percent.</summary>
 	static void Show()
 	{
 		Console.WriteLine("scene: " + Application.loadedLevelName);
@@ -114,11 +114,13 @@ static class Commands
 		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();
-			if (label == null || !label.enabled || label.alpha <= 0f || string.IsNullOrEmpty(label.text))
+			UIProgressBar bar = go.GetComponent<UIProgressBar>();
+			string text = bar != null ? (int)Math.Round(bar.value * 100) + "%" : label != null && label.enabled && label.alpha > 0f ? label.text : null;
+			if (string.IsNullOrEmpty(text))
 				continue;
 			Vector3 v = cam == null ? new Vector3(0.5f, 0.5f, 0) : cam.WorldToViewportPoint(go.transform.position);
 			if (v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
-				Console.WriteLine(Path(go.transform) + ": " + label.text.Replace("\n", " / "));
+				Console.WriteLine(Path(go.transform) + ": " + text.Replace("\n", " / "));
 		}
 	}
 
