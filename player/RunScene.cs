@@ -379,6 +379,7 @@ static partial class Scenes
 		result.matPF.AddComponent<UISprite>();
 		result.matPF.AddComponent<TweenScale>();
 		Button(result.resultObj, "tapBT", result, "GoToMainMenu");
+		Fill(result, result.resultObj);
 
 		Shop(root);
 		Loading(root);
