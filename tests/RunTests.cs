@@ -1,0 +1,315 @@
+using System;
+using System.Linq;
+using NorriLix;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The run: from the lobby's GoToGamePlay through the tutorial and the intro into the fight.</summary>
+public class RunTests
+{
+	internal static T Config<T>() where T : BentoConfig
+	{
+		return (T)Local.GetConfig(typeof(T));
+	}
+
+	internal static PlayerProfile Profile()
+	{
+		return (PlayerProfile)Local.GetProfile(typeof(PlayerProfile));
+	}
+
+	/// <summary>
+	/// A run started from the lobby as the player starts it, played to the fight. edit changes the loaded configs or
+	/// profile before the run; inScene runs once the run scene has loaded.
+	/// </summary>
+	internal static Game Play(Action edit = null, Action inScene = null)
+	{
+		Game game = new Game();
+		game.Run("wait 9");
+		edit?.Invoke();
+		game.Run("tap LobbyController.ShowPowerupPopup", "tap LobbyController.GoToGamePlay", "wait 1");
+		inScene?.Invoke();
+		game.Run("tap GamePlayTutorial.NextPage", "tap GamePlayTutorial.NextPage", "tap GamePlayTutorial.NextPage", "wait 10",
+			"tap GamePlayDialogueController.CloseDialogue", "wait 1.5");
+		return game;
+	}
+
+	/// <summary>Runs until the condition holds, a tenth of a second at a time; false if it never did.</summary>
+	internal static bool RunUntil(Game game, Func<bool> condition, double seconds)
+	{
+		for (double t = 0; t < seconds; t += 0.1)
+		{
+			if (condition())
+				return true;
+			game.Run("wait 0.1");
+		}
+		return condition();
+	}
+
+	[Fact]
+	public void ARunPlaysTheTutorialTheHeroAndBossWalkInsThePrisonTheDialogueAndTheBossBarThenTheFight()
+	{
+		using Game game = new Game();
+		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap LobbyController.GoToGamePlay", "wait 1");
+		GamePlayTutorial tutorial = GamePlayTutorial.Instance;
+		Assert.Equal("RobotChick1", Application.loadedLevelName);
+		Assert.Equal(tutorial.textPages[0], tutorial.lb.text);
+
+		game.Run("tap GamePlayTutorial.NextPage", "tap GamePlayTutorial.NextPage");
+		Assert.Equal(tutorial.textPages[2], tutorial.lb.text);
+		game.Run("tap GamePlayTutorial.NextPage", "wait 2");
+		Assert.Equal(-450f, PlayerController.Instance.transform.localPosition.x);
+		Assert.False(PlayerController.Instance.GetComponent<Collider>().enabled);
+		Assert.Equal("STAGE 1", TopUIGameplayController.Instance.bossNameLB.text);
+
+		game.Run("wait 8");
+		Assert.Equal(400f, BChickController.Instance.transform.localPosition.x);
+		Assert.Contains("Play", AnimationPrison.Instance.GetComponent<Animator>().triggers);
+		StartBulletController start = StartBulletController.Instance;
+		Assert.All(new[] { start.rBulletItem, start.yBulletItem, start.bBulletItem }, item => Assert.True(item.mainGroup.activeSelf));
+		Assert.Contains(GamePlayDialogueController.Instance.dialogueLB.text, Config<BossDialogueConfig>().BossDialogueDataList.Single(d => d.Name == "RobotChick").Dialogues);
+		Assert.Equal(GamePlayState.ANIMATION, GamePlayController.Instance.state);
+
+		game.Run("tap GamePlayDialogueController.CloseDialogue", "wait 1.5");
+		Assert.Equal(GamePlayState.GAMEPLAY, GamePlayController.Instance.state);
+		Assert.Equal(1f, TopUIGameplayController.Instance.bossBar.value);
+		Assert.False(TopUIGameplayController.Instance.bossNameGroup.activeSelf);
+		Assert.True(PlayerController.Instance.GetComponent<Collider>().enabled);
+	}
+
+	[Fact]
+	public void TheHeroMovesWithinTheScreenAndItsPooledBulletsHitTheBossTheMinionsAndTheHelpers()
+	{
+		using Game game = Play(() => Config<EnemyAssistConfig>().enemyDataList[0].HasSailor = true);
+		Transform hero = PlayerController.Instance.transform;
+		game.Run("hold UpArrow", "wait 2");
+		Assert.Equal(290f, hero.localPosition.y);
+		// 5 units a frame: 58 frames down to the boss's line.
+		game.Run("release UpArrow", "hold DownArrow", "wait 0.9667", "release DownArrow", "hold Space");
+		Assert.Equal(0f, hero.localPosition.y);
+
+		bool candy() => Engine.AllObjects().Any(g => g.GetComponent<CandyDropScript>() != null && g.transform.localPosition.y < 10000);
+		Assert.True(RunUntil(game, () => BChickController.Instance.hp < 100 && candy() && ScoreController.Instance.killMiniChick > 0, 12));
+		Assert.InRange(FireController.Instance.bulletPanel.transform.childCount, 1, 5);
+	}
+
+	[Fact]
+	public void AColourPickupGivesLimitColorBulletRoundsAndOnlyTheBossWeakColourDamagesIt()
+	{
+		using Game game = Play();
+		BChickController boss = BChickController.Instance;
+		TopUIGameplayController top = TopUIGameplayController.Instance;
+		Assert.Equal(EnemyColor.red, boss.currentWeakColor);
+		game.Run("hold UpArrow", "wait 0.5", "release UpArrow");
+		Assert.Equal(EnemyColor.red, FireController.Instance.currentBulletColor);
+		Assert.Equal("x20", top.bulletCntLB.text);
+		Assert.False(StartBulletController.Instance.bBulletItem.mainGroup.activeSelf);
+
+		game.Run("hold DownArrow", "wait 0.5", "release DownArrow", "hold Space");
+		Assert.True(RunUntil(game, () => boss.currentWeakColor != EnemyColor.red, 5));
+		int hits = ScoreController.Instance.cntRedBullet;
+		Assert.InRange(hits, 5, 12);
+		Assert.Equal(100 - 4 * hits, boss.hp);
+		Assert.Equal(100 * hits, ScoreController.Instance.redBulletScore);
+
+		Assert.True(RunUntil(game, () => boss.anim.barrier.gameObject.activeSelf, 1));
+		Assert.Equal(100 - 4 * hits, boss.hp);
+		Assert.True(RunUntil(game, () => FireController.Instance.currentBulletColor == EnemyColor.white, 4));
+		Assert.Equal("x0", top.bulletCntLB.text);
+	}
+
+	[Theory]
+	[InlineData("RobotChick", "RobotChick", 3, 4)]
+	[InlineData("RobotCow", "RobotCow", 3, 4)]
+	[InlineData("RobotCow", "CapeCow", 3, 4)]
+	[InlineData("RobotCow", "SeaCow", 3, 4)]
+	[InlineData("RobotSheep", "SheepRobot1", 3, 0)]
+	[InlineData("RobotSheep", "SheepRobot2", 0, 4)]
+	public void EachBossAttackHitsAHeroHeldStill(string name, string animName, int moveDelay, int fireDelay)
+	{
+		// The delays choose the sheep's attack: the charge (MinDelay1) or the bombs (MinDelay2).
+		using Game game = Play(() =>
+		{
+			BossData first = Config<BossConfig>().bossDataList[0];
+			(first.Name, first.AnimName, first.MinDelay1, first.MinDelay2) = (name, animName, moveDelay, fireDelay);
+		}, () => SpawnController.Instance.maxEnemy = 0);
+		Assert.True(RunUntil(game, () => PlayerController.Instance.hp < 9, 30));
+	}
+
+	[Fact]
+	public void ThePrisonNeverAttacks()
+	{
+		using Game game = Play(() => (Config<BossConfig>().bossDataList[0].Name, Config<BossConfig>().bossDataList[0].AnimName) = ("Prison", "Prison"),
+			() => SpawnController.Instance.maxEnemy = 0);
+		game.Run("wait 20");
+		Assert.Equal(9, PlayerController.Instance.hp);
+	}
+
+	[Fact]
+	public void MinionsComeAlongTheirPathsOutOfTheirEggsAndWhenShotPayScoreExpAndDropABulletOfTheirColour()
+	{
+		using Game game = Play();
+		Assert.True(RunUntil(game, () => SpawnController.Instance.ActiveMiniChickList.Count == 1, 3));
+		MiniChickController first = SpawnController.Instance.ActiveMiniChickList[0];
+		Assert.Contains(first.transform.position, PathManager.Instance.pathList.Select(p => p.spawnPoint.transform.position));
+		Assert.Equal(first.maxEggHp, first.eggHp);
+
+		game.Run("hold Space");
+		Assert.True(RunUntil(game, () => ScoreController.Instance.killMiniChick == 1, 15));
+		MiniChickController killed = SpawnController.Instance.ActiveMiniChickList.Single(m => m.hp <= 0);
+		Assert.Equal(0, killed.eggHp);
+		Assert.Equal((100, 5, 2), (ScoreController.Instance.score, ScoreController.Instance.characterExp, ScoreController.Instance.playerExp));
+		ItemDropScript drop = SpawnController.Instance.gameObject.GetComponentsInChildren<ItemDropScript>().Single();
+		Assert.Equal((ItemType.BULLET, killed.currentColor), (drop.itemType, drop.itemBullet.currentColor));
+	}
+
+	[Fact]
+	public void PreRunBoostsScore100EachTheShieldHoldsThePowerUpDoublesShotsFor15SecondsAndTheFuelDoesNotDrain()
+	{
+		using Game game = Play(() => Profile().InventoryBoostupList.AddRange(new[] { "shield", "powerup", "fuel" }.Select(id => new InventoryItemData { Id = id, Amount = 1 })));
+		Assert.Equal(300, ScoreController.Instance.Score);
+		Assert.All(Profile().InventoryBoostupList, boost => Assert.Equal(0, boost.Amount));
+		Assert.True(SpecialController.Instance.shieldObj.activeSelf);
+		Assert.Equal(4, FireController.Instance.bulletColorDamage);
+
+		game.Run("wait 15");
+		Assert.Equal((9, 200), (PlayerController.Instance.hp, PlayerController.Instance.fuel));
+		Assert.Equal(2, FireController.Instance.bulletColorDamage);
+	}
+
+	[Fact]
+	public void PauseStopsTheBossTheMinionsAndTheBackgroundUntilResume()
+	{
+		using Game game = Play();
+		game.Run("wait 4", "tap PauseController.Pause");
+		Transform[] moving = SpawnController.Instance.ActiveMiniChickList.Select(m => m.transform)
+			.Concat(new[] { BChickController.Instance.transform, ScreenRobotChickenController.Instance.bg1Obj.transform }).ToArray();
+		Vector3[] at = moving.Select(t => t.localPosition).ToArray();
+		Assert.InRange(at.Length, 3, 5);
+
+		game.Run("wait 1");
+		Assert.Equal(at, moving.Select(t => t.localPosition));
+		game.Run("tap PauseController.Resume", "wait 0.5");
+		Assert.All(moving, t => Assert.NotEqual(at[Array.IndexOf(moving, t)], t.localPosition));
+	}
+
+	[Fact]
+	public void TheHeroStatsAreItsConfigValuesPlusBoughtStepsTimesItsBaseStats()
+	{
+		using Game game = new Game();
+		game.Run("wait 9");
+		HeroProfileData noon = Profile().GetHeroProfileDataByNameID("noon");
+		(noon.Natk, noon.Nhp, noon.Nenergy) = (1, 2, 3);
+		game.Run("tap LobbyController.ShowPowerupPopup", "tap LobbyController.GoToGamePlay", "wait 1");
+
+		// noon_1: Atk 2, HP 3, Energy 10; base 2, 3, 20.
+		PlayerController hero = PlayerController.Instance;
+		Assert.Equal((6, 15, 15, 260, 260), (hero.Damage, hero.hp, hero.maxHP, hero.fuel, hero.maxFuel));
+		CharacterAnimationControl ship = hero.shipList.Single(s => s.gameObject.activeSelf);
+		Assert.Equal(PlayerType.noon, ship.playerType);
+		Assert.Same(ship.firePos, FireController.Instance.firePos);
+	}
+
+	[Fact]
+	public void DamageIsIgnoredWhileImmortalOrBehindAShieldAndTheSkillShieldCountsTheHitsItTakes()
+	{
+		using Game game = Play();
+		PlayerController hero = PlayerController.Instance;
+		hero.Immortal();
+		hero.OnDamage(1, null);
+		hero.BackToNormal();
+		SpecialController.Instance.isStartShield = true;
+		hero.OnDamage(1, null);
+		SpecialController.Instance.isStartShield = false;
+		ItemSkillSpecialController.Instance.isShieldStart = true;
+		hero.OnDamage(1, null);
+		ItemSkillSpecialController.Instance.isShieldStart = false;
+		Assert.Equal(9, hero.hp);
+
+		SkillController skill = SkillController.Instance;
+		skill.SetupSkill(Config<SkillConfig>().GetSkillDataByID("pajoy_skill"), 100);
+		skill.UseSkill();
+		for (int i = 0; i < 3; i++)
+			hero.OnDamage(1, null);
+		Assert.Equal((9, false), (hero.hp, skill.IsUsingSkill));
+		hero.OnDamage(1, null);
+		Assert.Equal(8, hero.hp);
+	}
+
+	[Fact]
+	public void AtHpOrFuelZeroTheHeroIsOutTheNextChosenHeroWalksInAndAfterTheLastTheRunIsLost()
+	{
+		using Game game = Play(() =>
+		{
+			Profile().SelectedHeroList.Add("pajoy");
+			Profile().InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
+		});
+		PlayerController hero = PlayerController.Instance;
+		hero.OnDamage(9, null);
+		Assert.Equal((PlayerType.pajoy, 12, -771.63f), (hero.currentPlayer, hero.hp, hero.transform.localPosition.x));
+		Assert.Equal(GamePlayState.ANIMATION, GamePlayController.Instance.state);
+		game.Run("wait 1.5");
+		Assert.Equal(GamePlayState.GAMEPLAY, GamePlayController.Instance.state);
+
+		hero.fuel = 1;
+		game.Run("wait 1.1");
+		Assert.Equal(GamePlayState.END, GamePlayController.Instance.state);
+		Assert.Equal(Vector3.zero, HireHeroController.Instance.transform.localPosition);
+		game.Run("tap HireHeroController.Skip");
+		Assert.True(ResultController.Instance.resultObj.activeSelf);
+	}
+
+	[Fact]
+	public void WeakColourHitsDealDoubleAndScoreOthersHitTheBarrierColourlessHalvesWhereAllowedAndThePrisonTakesAnyColour()
+	{
+		using (Game game = Play(() => Config<BossConfig>().bossDataList[0].NoBulletColor = 1))
+		{
+			BChickController chick = BChickController.Instance;
+			chick.OnDamageBoss(EnemyColor.red, 2);
+			Assert.Equal((96, 100), (chick.hp, ScoreController.Instance.redBulletScore));
+			chick.OnDamageBoss(EnemyColor.blue, 2);
+			Assert.Equal(96, chick.hp);
+			Assert.True(chick.anim.barrier.gameObject.activeSelf);
+			chick.OnDamageBoss(EnemyColor.white, 3);
+			Assert.Equal(95, chick.hp);
+		}
+		using (Game game = Play(() => (Config<BossConfig>().bossDataList[0].Name, Config<BossConfig>().bossDataList[0].AnimName) = ("Prison", "Prison")))
+		{
+			BPrisonController prison = BPrisonController.Instance;
+			prison.OnDamageBoss(EnemyColor.blue, 2);
+			Assert.Equal((98, 100), (prison.hp, ScoreController.Instance.redBulletScore));
+		}
+	}
+
+	[Fact]
+	public void OneRollPicksAtMostOneItemBesideTheBulletAndEachPickupDoesItsWork()
+	{
+		using Game game = Play(() => Config<ItemDropConfig>().ItemDropDataList.ForEach(d => d.chance = 0), () => SpawnController.Instance.maxEnemy = 0);
+		ItemDropData[] chances = Config<ItemDropConfig>().ItemDropDataList.ToArray();
+		PlayerController hero = PlayerController.Instance;
+		hero.Immortal();
+		void Drop(int item)
+		{
+			if (item >= 0)
+				chances[item].chance = 100;
+			SpawnController.Instance.DropItem(hero.transform.position, EnemyColor.blue);
+			Assert.Equal(item >= 0 ? 2 : 1, SpawnController.Instance.gameObject.GetComponentsInChildren<ItemDropScript>().Length);
+			game.Run("wait 0.1");
+			if (item >= 0)
+				chances[item].chance = 0;
+		}
+
+		Drop(-1);
+		Assert.Equal(EnemyColor.blue, FireController.Instance.currentBulletColor);
+		hero.LostHp(2);
+		game.Run("wait 3");
+		Drop(0);
+		Assert.Equal(8, hero.hp);
+		game.Run("wait 3");
+		hero.fuel = 100;
+		Drop(1);
+		Assert.Equal(120, hero.fuel);
+		game.Run("wait 3");
+		Drop(2);
+		Assert.True(hero.scoreXTwoIcon.activeSelf || TopUIGameplayController.Instance.mainChar.spriteName != "noon");
+	}
+}
