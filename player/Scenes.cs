@@ -24,6 +24,9 @@ static partial class Scenes
 			case "Lobby":
 				Lobby();
 				break;
+			case "Moeye":
+				Moeye();
+				break;
 			case "RobotChick1":
 				RobotChick1();
 				break;
