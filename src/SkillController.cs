@@ -346,6 +346,7 @@ public class SkillController : MonoBehaviour{
 	}
 
 	private void NakBackToIdle(){
+		SoundController.Instance.StopHRKSkillLoop();
 		StopSkill ();
 	}
 
@@ -361,6 +362,7 @@ public class SkillController : MonoBehaviour{
 		this.isCheckBearTime = false;
 
 		FireController.Instance.StopBearSpecial ();
+		StopSkill ();
 	}
 	
 	/// <summary>
