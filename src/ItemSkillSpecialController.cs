@@ -129,10 +129,13 @@ public class ItemSkillSpecialController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the three robot bosses are handled here; any other boss type gets no effect.
+	/// The burning stream runs for any boss; only the three robot bosses are set on fire.
 	/// </summary>
 	private void UseHRKSkill()
 	{
+		hrkCntTime = 0;
+		isHRKStart = true;
+		FireController.Instance.StartHRKSpecial ();
 		if (GamePlayController.Instance.bossType == BossType.ROBOTCHICK) 
 		{
 			BChickController.Instance.StartBurn ();
@@ -229,7 +232,7 @@ public class ItemSkillSpecialController : MonoBehaviour
 					}
 				}
 
-				BChickController.Instance.OnDamageBoss (EnemyColor.white, NoonDmgBoss (BChickController.Instance.maxHp));
+				BChickController.Instance.SpecialDamage (NoonDmgBoss (BChickController.Instance.maxHp));
 				ScoreController.Instance.AddScore (50, BChickController.Instance.transform.position);
 				ParticleController.Instance.ShowParticle (ParticleType.RightBullet, gameObject);
 			}
@@ -255,7 +258,7 @@ public class ItemSkillSpecialController : MonoBehaviour
 					}
 				}
 			}
-			BCowController.Instance.OnDamageBoss (EnemyColor.white, NoonDmgBoss (BCowController.Instance.maxHp));
+			BCowController.Instance.SpecialDamage (NoonDmgBoss (BCowController.Instance.maxHp));
 			ScoreController.Instance.AddScore (50, BCowController.Instance.transform.position);
 			ParticleController.Instance.ShowParticle (ParticleType.RightBullet, gameObject);
 		}
@@ -280,7 +283,7 @@ public class ItemSkillSpecialController : MonoBehaviour
 					}
 				}
 			}
-			BSheepController.Instance.OnDamageBoss (EnemyColor.white, NoonDmgBoss (BSheepController.Instance.maxHp));
+			BSheepController.Instance.SpecialDamage (NoonDmgBoss (BSheepController.Instance.maxHp));
 			ScoreController.Instance.AddScore (50, BSheepController.Instance.transform.position);
 			ParticleController.Instance.ShowParticle (ParticleType.RightBullet, gameObject);
 		}
