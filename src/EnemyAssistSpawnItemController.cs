@@ -56,6 +56,7 @@ public class EnemyAssistSpawnItemController : MonoBehaviour
 	
 	public void DropCandy(Vector2 pos){
 		CandyDropScript cd = GetCandy();
+		cd.gameObject.SetActive(true);
 		cd.transform.position = pos;	
 		cd.Active();		
 	}
