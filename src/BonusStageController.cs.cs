@@ -229,13 +229,13 @@ public class BonusStageController : MonoBehaviour
     public void InActvieBonusInGame()
     {
         CancelInvokeBonusInGame();
-        isInGameBonusStage = false;
-        if(activeBonusGroupList.Count > 0)
+        if(activeInGameBonusGroupList.Count > 0)
         {
-            for(int i=activeBonusGroupList.Count-1; i>=0; i--)
+            for(int i=activeInGameBonusGroupList.Count-1; i>=0; i--)
             {
-                activeBonusGroupList[i].CollectAll();
+                activeInGameBonusGroupList[i].CollectAll();
             }
         }
+        isInGameBonusStage = false;
     }
 }
