@@ -344,6 +344,9 @@ public class BossEnemyController : MonoBehaviour {
 	/// once hp reaches 0. A burn tick also grants 50 score.
 	/// </summary>
 	public void OnDamage(int _damage, bool _isBurn = false) {
+		if (hp <= 0) {
+			return;
+		}
 		SoundController.Instance.PlayBossSfx(GamePlayController.Instance.bossType, BossSoundType.hit);
 		
 		hp -= _damage;
