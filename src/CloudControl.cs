@@ -412,7 +412,7 @@ public class CloudControl : MonoBehaviour
     {
         UserInfo user = new UserInfo();
 
-        bool flag = true;
+        bool flag = TopFriend.Exists(friend => friend.id != NorriLix.Social.UserID);
 
         while (flag)
         {
