@@ -18,12 +18,12 @@ public class RunTests
 	}
 
 	/// <summary>
-	/// A run started from the lobby as the player starts it, played to the fight. edit changes the loaded configs or
-	/// profile before the run; inScene runs once the run scene has loaded.
+	/// A run started from the lobby as the player starts it, played to the fight. seed puts files in the data folder;
+	/// edit changes the loaded configs or profile before the run; inScene runs once the run scene has loaded.
 	/// </summary>
-	internal static Game Play(Action edit = null, Action inScene = null)
+	internal static Game Play(Action edit = null, Action inScene = null, Action<string> seed = null)
 	{
-		Game game = new Game();
+		Game game = new Game(seed);
 		game.Run("wait 9");
 		edit?.Invoke();
 		game.Run("tap LobbyController.ShowPowerupPopup", "tap LobbyController.GoToGamePlay", "wait 1");
