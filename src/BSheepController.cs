@@ -24,7 +24,7 @@ public class BSheepController : BossEnemyController
 	public GameObject leftAtkPosObj;
 	private GameObject backToPosObj;
 	private GameObject nextPath;
-	private AttackType nextAttack;
+	public AttackType nextAttack;
 	public List<BSheepAnimationControl> bSheepAnimList = new List<BSheepAnimationControl>();
 	private Vector3 plusPos = Vector3.zero;
 

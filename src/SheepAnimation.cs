@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Reflection;
 
 /// <summary>
 /// The sheep boss's attack animations, one per AnimName, on the sheep's own object. Each ends in
@@ -39,7 +38,6 @@ public class SheepAnimation : MonoBehaviour {
 		if (BSheepController.Instance.currentState == EnemyState.ATTACK) {
 			return;
 		}
-		object nextAttack = typeof(BSheepController).GetField("nextAttack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(BSheepController.Instance);
-		GetComponent<Animator>().SetTrigger(nextAttack.ToString());
+		GetComponent<Animator>().SetTrigger(BSheepController.Instance.nextAttack.ToString());
 	}
 }
