@@ -370,10 +370,33 @@ static partial class Scenes
 		hire.skipBT = Button(hire.gameObject, "skipBT", hire, "Skip");
 		hire.playBT = Button(hire.gameObject, "playBT", hire, "Play");
 
+		// The result: the pickups' rows (phase one), then each hero's portrait with its bar and level, and the materials.
 		ResultController result = Add<ResultController>(root, "Result");
 		result.resultObj = Child(result.gameObject, "resultObj", false);
 		result.result1Group = Child(result.resultObj, "result1Group");
 		result.result2Group = Child(result.resultObj, "result2Group");
+		ResultBullet Row(string name)
+		{
+			ResultBullet row = new ResultBullet();
+			Fill(row, Child(result.result1Group, name));
+			return row;
+		}
+		result.redBullet = Row("redBullet");
+		result.yellowBullet = Row("yellowBullet");
+		result.blueBullet = Row("blueBullet");
+		result.fuel = Row("fuel");
+		result.powerup = Row("powerup");
+		result.shield = Row("shield");
+		result.charGrid = Add<UIGrid>(result.result2Group, "charGrid");
+		result.char1Spr = Add<UISprite>(result.charGrid.gameObject, "char1");
+		result.char1PB = Add<UIProgressBar>(result.char1Spr.gameObject, "char1PB");
+		result.char1LB = Add<UILabel>(result.char1Spr.gameObject, "char1LB");
+		result.char2Spr = Add<UISprite>(result.charGrid.gameObject, "char2");
+		result.char2PB = Add<UIProgressBar>(result.char2Spr.gameObject, "char2PB");
+		result.char2LB = Add<UILabel>(result.char2Spr.gameObject, "char2LB");
+		result.char3Spr = Add<UISprite>(result.charGrid.gameObject, "char3");
+		result.char3PB = Add<UIProgressBar>(result.char3Spr.gameObject, "char3PB");
+		result.char3LB = Add<UILabel>(result.char3Spr.gameObject, "char3LB");
 		result.matGrid = Add<UIGrid>(result.result2Group, "matGrid");
 		result.matPF = Prefab("matPF");
 		result.matPF.AddComponent<UISprite>();

@@ -79,7 +79,7 @@ public class HireHeroController : MonoBehaviour
 		if(isOpened) return false;
 
 		gemLB.text = string.Empty + player.Jewel;
-		scoreLB.text = ScoreController.Instance.score + string.Empty;
+		scoreLB.text = ScoreController.Instance.Score + string.Empty;
 		transform.localPosition = Vector2.zero;
 		isOpened = true;
 		return true;

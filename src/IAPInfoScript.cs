@@ -47,34 +47,37 @@ public class IAPInfoScript : MonoBehaviour
 		{
 			return;
 		}
-		LobbyController.Instance.loadingPanel.SetActive(true);
+		LoadingScript.Instance.Show();
 		IAP.Purchase(iapItem.Id, PurchaseCallback);
 	}
 
 	void PurchaseCallback(bool success,string id)
 	{
-		LobbyController.Instance.loadingPanel.SetActive(false);
+		LoadingScript.Instance.Hide();
+		// The shop also opens in the run (a hire short of jewels), which has no lobby popup or top bar.
+		bool inLobby = LobbyController.Instance;
+		PlayerProfile player = Local.GetProfile(typeof(PlayerProfile)) as PlayerProfile;
 
 		if (success)
 		{
-			LobbyController.Instance.ShowPopup("Success");
+			if (inLobby) LobbyController.Instance.ShowPopup("Success");
 
 			string[] str = iapItem.Description.Split(' ');
 
 			if (PurchaseController.Instance.CurrentType == PurchaseController.PurchaseType.Jewel)
 			{
-				CloudControl.Instance.SavePurchasedHistory(TopUIController.Instance.Player.Jewel,int.Parse(str[0]),null);
-				TopUIController.Instance.AddJewel(int.Parse(str[0]));
+				CloudControl.Instance.SavePurchasedHistory(player.Jewel,int.Parse(str[0]),null);
+				if (inLobby) TopUIController.Instance.AddJewel(int.Parse(str[0])); else player.Jewel += int.Parse(str[0]);
 			}
 			else
 			{
-				TopUIController.Instance.AddMoney(int.Parse(str[0]));
+				if (inLobby) TopUIController.Instance.AddMoney(int.Parse(str[0])); else player.Money += int.Parse(str[0]);
 			}
 			
 
 			Cloud.SaveProfile();
 		}
-		else
+		else if (inLobby)
 		{
 			LobbyController.Instance.ShowPopup("Can't Buy Item");
 		}

@@ -639,6 +639,8 @@ public class ResultController : MonoBehaviour
 			
 			if(player.SelectedHeroList.Count > 2)
 			{
+				char3Spr.alpha = 1;
+				char3Spr.spriteName = player.SelectedHeroList[2];
 				char3LB.text = ScoreController.Instance.SelectedHeroProfileList[2].Level + string.Empty;
 				_nextHeroData = heroCF.GetNextLevelByID(ScoreController.Instance.SelectedHeroProfileList[2].Id);
 				if(_nextHeroData != null)

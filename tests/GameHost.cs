@@ -120,6 +120,9 @@ sealed class Game : IDisposable
 /// <summary>What a test puts in the data folder before the game starts.</summary>
 static class Seed
 {
+	/// <summary>This week's number on the server (weeks from Monday 5 January 1970, UTC).</summary>
+	internal static readonly long Week = (DateTime.UtcNow - new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.FromDays(7).Ticks;
+
 	/// <summary>social.json: the player "me" (Mia Ko) with friends f1..fN and the given gift requests.</summary>
 	internal static void Account(string data, int friends, string gifts = "")
 	{

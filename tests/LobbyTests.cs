@@ -9,7 +9,6 @@ using Xunit;
 /// <summary>The lobby's main screen: boards, mailbox, energy and the way into a run, news, settings, dialogue.</summary>
 public class LobbyTests
 {
-	static readonly long Week = (DateTime.UtcNow - new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.FromDays(7).Ticks;
 	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
 	static string Score(string uid, int score, long session)
@@ -49,7 +48,7 @@ public class LobbyTests
 		using Game game = new Game(data =>
 		{
 			Seed.Account(data, 3);
-			Seed.Server(data, "{\"Score\":[" + Score("f1", 300, Week) + "," + Score("f2", 500, Week) + "," + Score("f3", 900, Week - 1) + "," + Score("x9", 999, Week) + "],"
+			Seed.Server(data, "{\"Score\":[" + Score("f1", 300, Seed.Week) + "," + Score("f2", 500, Seed.Week) + "," + Score("f3", 900, Seed.Week - 1) + "," + Score("x9", 999, Seed.Week) + "],"
 				+ "\"AllTimeScore\":[" + string.Join(",", new[] { 10, 60, 20, 50, 30, 40 }.Select((s, i) => Score("a" + i, s, 0))) + "]}");
 		});
 		game.Run("wait 9");

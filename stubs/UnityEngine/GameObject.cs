@@ -47,8 +47,11 @@ namespace UnityEngine
 			get { return trf.root.gameObject.isPrefab; }
 		}
 
+		/// <summary>A destroyed object can't be shown or hidden: it throws, as in Unity.</summary>
 		public void SetActive(bool value)
 		{
+			if (destroyed)
+				throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
 			if (activeSelfValue == value)
 				return;
 			bool was = activeInHierarchy;
@@ -126,6 +129,13 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && !mb.destroyed)
 					Engine.Send(mb, methodName);
+		}
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message)
+		{
 		}
 	}
 }
