@@ -60,18 +60,19 @@ static class Commands
 	{
 		int dot = handler.LastIndexOf('.');
 		string typeName = handler.Substring(0, Math.Max(dot, 0)), method = handler.Substring(dot + 1);
-		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+		// The buttons wired to it: a player taps one on the screen, not one its panel has moved away.
+		UIButton[] buttons = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>())
+			.Where(b => b != null && b.onClick.Any(d => d.target && d.target.GetType().Name == typeName && d.methodName == method)).ToArray();
+		if (buttons.Length > 0)
 		{
-			UIButton button = go.GetComponent<UIButton>();
-			EventDelegate wired = button?.onClick.FirstOrDefault(d => d.target && d.target.GetType().Name == typeName && d.methodName == method);
-			if (wired != null)
-			{
-				if (button.isEnabled)
-					Call(wired.target, method, args);
-				else
-					Console.WriteLine("tap: the button for " + handler + " is disabled");
-				return;
-			}
+			UIButton button = buttons.FirstOrDefault(b => OnScreen(b.gameObject));
+			if (button == null)
+				Console.WriteLine("tap: the button for " + handler + " is not on the screen");
+			else if (!button.isEnabled)
+				Console.WriteLine("tap: the button for " + handler + " is disabled");
+			else
+				Call(button.onClick.First(d => d.target && d.target.GetType().Name == typeName && d.methodName == method).target, method, args);
+			return;
 		}
 		MonoBehaviour target = Engine.AllObjects().Where(g => g.activeInHierarchy)
 			.SelectMany(g => g.components.OfType<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
@@ -110,18 +111,21 @@ static class Commands
 		string[] music = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AudioSource>())
 			.Where(a => a != null && a.isPlaying && a.loop && a.clip != null).Select(a => a.clip.name).ToArray();
 		Console.WriteLine("music: " + (music.Length == 0 ? "none" : string.Join(", ", music)) + (AudioListener.volume > 0 ? string.Empty : " (muted)"));
-		Camera cam = UICamera.currentCamera ?? Camera.main;
 		foreach (GameObject go in Engine.AllObjects().Where(g => g.activeInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();
 			UIProgressBar bar = go.GetComponent<UIProgressBar>();
 			string text = bar != null ? (int)Math.Round(bar.value * 100) + "%" : label != null && label.enabled && label.alpha > 0f ? label.text : null;
-			if (string.IsNullOrEmpty(text))
-				continue;
-			Vector3 v = cam == null ? new Vector3(0.5f, 0.5f, 0) : cam.WorldToViewportPoint(go.transform.position);
-			if (v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
+			if (!string.IsNullOrEmpty(text) && OnScreen(go))
 				Console.WriteLine(Path(go.transform) + ": " + text.Replace("\n", " / "));
 		}
+	}
+
+	static bool OnScreen(GameObject go)
+	{
+		Camera cam = UICamera.currentCamera ?? Camera.main;
+		Vector3 v = cam == null ? new Vector3(0.5f, 0.5f, 0) : cam.WorldToViewportPoint(go.transform.position);
+		return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
 	}
 
 	static string Path(Transform t)

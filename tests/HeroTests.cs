@@ -75,8 +75,8 @@ public class HeroTests
 		Assert.Equal(2, AchievementController.Instance.ObjectToAchievementDataDic["HaveCharacter"].Amount);
 		Assert.NotEqual(Vector3.zero, popup.baseHeroPanel.transform.localPosition);
 
-		// heartrocker costs 50: the popup's button is off.
-		game.Run("tap BaseHeroInfoScript.BuyHero");
+		// heartrocker, two cards on, costs 50: the popup's button is off.
+		game.Run("tap BaseController.NextHero", "tap BaseController.NextHero", "tap BaseHeroInfoScript.BuyHero");
 		Assert.Equal("50", popup.coseLB.text);
 		Assert.Contains("disabled", game.Run("tap BaseBuyHeroPopup.Buy"));
 		Assert.Equal(10, Game.Player.Jewel);

@@ -116,7 +116,9 @@ namespace UnityEngine
 
 		internal static void LogException(Exception e)
 		{
-			string at = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
+			// Where it happened: the first frame outside the framework's own code.
+			string[] frames = e.StackTrace?.Split('\n').Select(f => f.Trim()).ToArray() ?? new string[0];
+			string at = frames.FirstOrDefault(f => !f.StartsWith("at System.")) ?? frames.FirstOrDefault();
 			WriteLine(e.GetType().Name + ": " + e.Message + (at != null ? " " + at : string.Empty));
 		}
 
