@@ -61,8 +61,9 @@ static class Commands
 		int dot = handler.LastIndexOf('.');
 		string typeName = handler.Substring(0, Math.Max(dot, 0)), method = handler.Substring(dot + 1);
 		// The buttons wired to it: a player taps one on the screen, not one its panel has moved away.
+		Func<EventDelegate, bool> wired = d => d.target && d.target.GetType().Name == typeName && d.methodName == method;
 		UIButton[] buttons = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>())
-			.Where(b => b != null && b.onClick.Any(d => d.target && d.target.GetType().Name == typeName && d.methodName == method)).ToArray();
+			.Where(b => b != null && b.onClick.Any(wired)).ToArray();
 		if (buttons.Length > 0)
 		{
 			UIButton button = buttons.FirstOrDefault(b => OnScreen(b.gameObject));
@@ -71,7 +72,7 @@ static class Commands
 			else if (!button.isEnabled)
 				Console.WriteLine("tap: the button for " + handler + " is disabled");
 			else
-				Call(button.onClick.First(d => d.target && d.target.GetType().Name == typeName && d.methodName == method).target, method, args);
+				Call(button.onClick.First(wired).target, method, args);
 			return;
 		}
 		MonoBehaviour target = Engine.AllObjects().Where(g => g.activeInHierarchy)

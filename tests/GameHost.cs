@@ -141,6 +141,13 @@ static class Seed
 		return string.Concat(items.Select(i => "<InventoryItemData ID=\"" + i.id + "\"><Amount>" + i.amount + "</Amount></InventoryItemData>"));
 	}
 
+	/// <summary>An owned hero at level 1 with its exp, bought steps and caps (atk, hp, energy).</summary>
+	internal static string Hero(string nameId, int natk = 0, int nhp = 0, int nenergy = 0, int exp = 0)
+	{
+		return "<HeroProfileData ID=\"" + nameId + "_1\" NameID=\"" + nameId + "\"><Level>1</Level><Exp>" + exp + "</Exp><Natk>" + natk + "</Natk><Nhp>" + nhp
+			+ "</Nhp><Nenergy>" + nenergy + "</Nenergy><MaxNatk>1</MaxNatk><MaxNhp>1</MaxNhp><MaxNenergy>1</MaxNenergy></HeroProfileData>";
+	}
+
 	/// <summary>The new player's profile with some elements' content replaced: field, inner XML, field, inner XML...</summary>
 	internal static void Profile(string data, params object[] fieldsAndValues)
 	{

@@ -7,13 +7,6 @@ using Xunit;
 /// <summary>The lobby's heroes and boosts: the roster, buying, choosing, upgrading, the heroes on show, the boost shop.</summary>
 public class HeroTests
 {
-	/// <summary>An owned hero at level 1 with its bought steps and caps (atk, hp, energy).</summary>
-	static string Hero(string nameId, int natk = 0, int nhp = 0, int nenergy = 0)
-	{
-		return "<HeroProfileData ID=\"" + nameId + "_1\" NameID=\"" + nameId + "\"><Level>1</Level><Exp>0</Exp><Natk>" + natk + "</Natk><Nhp>" + nhp
-			+ "</Nhp><Nenergy>" + nenergy + "</Nenergy><MaxNatk>1</MaxNatk><MaxNhp>1</MaxNhp><MaxNenergy>1</MaxNenergy></HeroProfileData>";
-	}
-
 	static BaseHeroInfoScript Card(string nameId)
 	{
 		return BaseController.Instance.heroInfoList.Single(c => c.nameId == nameId);
@@ -27,7 +20,7 @@ public class HeroTests
 	[Fact]
 	public void TheRosterShowsEachHerosNameLevelSkillStatBarsAndTheStepsLeft()
 	{
-		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Hero("noon", natk: 1, nenergy: 1)));
+		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Seed.Hero("noon", natk: 1, nenergy: 1)));
 		game.Run("wait 9", "tap LobbyController.OpenBase");
 		BaseController roster = BaseController.Instance;
 
@@ -85,7 +78,7 @@ public class HeroTests
 	[Fact]
 	public void UpToThreeHeroesAreChosenAFourthDropsTheOldestAndTheLastOneStays()
 	{
-		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Hero("noon") + Hero("pajoy") + Hero("nak") + Hero("bear")));
+		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Seed.Hero("noon") + Seed.Hero("pajoy") + Seed.Hero("nak") + Seed.Hero("bear")));
 		game.Run("wait 9", "tap LobbyController.OpenBase");
 
 		foreach (string hero in new[] { "pajoy", "nak" })
@@ -107,7 +100,7 @@ public class HeroTests
 	[Fact]
 	public void UpgradingAStepTakesTheRecipesMaterialsAndMoneyThenSaves()
 	{
-		using Game game = new Game(data => Seed.Profile(data, "Money", 150, "InventoryHeroList", Hero("noon"), "InventoryMatList", Seed.Items(("bolt", 2), ("gear", 1))));
+		using Game game = new Game(data => Seed.Profile(data, "Money", 150, "InventoryHeroList", Seed.Hero("noon"), "InventoryMatList", Seed.Items(("bolt", 2), ("gear", 1))));
 		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
 		BaseController roster = BaseController.Instance;
 		Assert.Equal(new[] { "bolt", "bolt", "gear" }, new[] { roster.mat1Spr, roster.mat2Spr, roster.mat3Spr }.Select(s => s.spriteName));
@@ -127,7 +120,7 @@ public class HeroTests
 	[InlineData(2, 99)]
 	public void TheUpgradeButtonNeedsEveryMaterialCountedWithItsDuplicatesAndTheMoney(int bolts, int money)
 	{
-		using Game game = new Game(data => Seed.Profile(data, "Money", money, "InventoryHeroList", Hero("noon"), "InventoryMatList", Seed.Items(("bolt", bolts), ("gear", 1))));
+		using Game game = new Game(data => Seed.Profile(data, "Money", money, "InventoryHeroList", Seed.Hero("noon"), "InventoryMatList", Seed.Items(("bolt", bolts), ("gear", 1))));
 		game.Run("wait 9", "tap LobbyController.OpenBase", "tap BaseController.NextHero", "tap BaseController.OpenMatRequirePopup atk");
 		BaseController roster = BaseController.Instance;
 
@@ -139,7 +132,7 @@ public class HeroTests
 	[Fact]
 	public void TheChosenHeroesTakeTurnsOnTheMainScreen()
 	{
-		using Game game = new Game(data => Seed.Profile(data, "SelectedHeroList", "<NameID>noon</NameID><NameID>pajoy</NameID>", "InventoryHeroList", Hero("noon") + Hero("pajoy")));
+		using Game game = new Game(data => Seed.Profile(data, "SelectedHeroList", "<NameID>noon</NameID><NameID>pajoy</NameID>", "InventoryHeroList", Seed.Hero("noon") + Seed.Hero("pajoy")));
 		game.Run("wait 9");
 		ShowSelectedHero show = ShowSelectedHero.Instance;
 		Assert.Equal("noon", show.heroNameLB.text);

@@ -11,6 +11,17 @@ public class LobbyTests
 {
 	static readonly long Now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
+	/// <summary>The player's hearts, and the server time (seconds) of the Save row's last energy update.</summary>
+	static Action<string> Hearts(int energy, long updated)
+	{
+		return data =>
+		{
+			Seed.Account(data, 0);
+			Seed.Profile(data, "Energy", energy);
+			Seed.Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + updated + "}]}");
+		};
+	}
+
 	static string Score(string uid, int score, long session)
 	{
 		return "{\"uid\":\"" + uid + "\",\"score\":" + score + ",\"first_name\":\"" + uid.ToUpper() + "\",\"last_name\":\"L\",\"network\":\"Facebook\",\"Session\":" + session + "}";
@@ -128,12 +139,7 @@ public class LobbyTests
 	[InlineData(180, 1, 5)]
 	public void EnergyComesBackOnePerPeriodSinceTheLastUpdateUpToFive(int minutesAgo, int energy, int expected)
 	{
-		using Game game = new Game(data =>
-		{
-			Seed.Account(data, 0);
-			Seed.Profile(data, "Energy", energy);
-			Seed.Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + (Now - minutesAgo * 60) + "}]}");
-		});
+		using Game game = new Game(Hearts(energy, Now - minutesAgo * 60));
 		game.Run("wait 9");
 
 		Assert.Equal(expected, Game.Player.Energy);
@@ -143,12 +149,7 @@ public class LobbyTests
 	[Fact]
 	public void NoRunWithoutEnergy()
 	{
-		using Game game = new Game(data =>
-		{
-			Seed.Account(data, 0);
-			Seed.Profile(data, "Energy", 0);
-			Seed.Server(data, "{\"Save\":[{\"uid\":\"me\",\"network\":\"Facebook\",\"EnergyUpdate\":" + Now + "}]}");
-		});
+		using Game game = new Game(Hearts(0, Now));
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
 
 		Assert.False(LobbyController.Instance.powerupPanel.activeSelf);

@@ -23,11 +23,6 @@ public class RunEndTests
 		return HireHeroController.Instance.grid.gameObject.GetComponentsInChildren<HireHeroInfoScript>().Single(o => o.heroData.NameId == nameId);
 	}
 
-	static bool Shown(GameObject panel)
-	{
-		return panel.transform.localPosition == Vector3.zero;
-	}
-
 	[Fact]
 	public void AfterTheFirstLossAHeroIsHiredForJewelsOnceARunThenTheNextLossShowsTheResult()
 	{
@@ -99,8 +94,7 @@ public class RunEndTests
 		{
 			Seed.Account(data, 0);
 			Seed.Profile(data, "Exp", 90, "InventoryBoostupList", Seed.Items(("epu", 100), ("ecu", 50), ("su", 20)), "InventoryMatList", Seed.Items(("bolt", 99)),
-				"InventoryHeroList", "<HeroProfileData ID=\"noon_1\" NameID=\"noon\"><Level>1</Level><Exp>80</Exp><Natk>0</Natk><Nhp>0</Nhp><Nenergy>0</Nenergy>"
-				+ "<MaxNatk>1</MaxNatk><MaxNhp>1</MaxNhp><MaxNenergy>1</MaxNenergy></HeroProfileData>");
+				"InventoryHeroList", Seed.Hero("noon", exp: 80));
 			string row = ",\"uid\":\"me\",\"network\":\"Facebook\",\"first_name\":\"Mia\",\"last_name\":\"Ko\"";
 			Seed.Server(data, "{\"Score\":[{\"score\":1000000,\"Session\":" + Seed.Week + row + "}],\"AllTimeScore\":[{\"score\":500" + row + "}]}");
 		});
@@ -149,7 +143,7 @@ public class RunEndTests
 	public void SkippingTheHeroesFadeInStillShowsEveryChosenHero()
 	{
 		using Game game = Play(seed: data => Seed.Profile(data, "SelectedHeroList", "<NameID>noon</NameID><NameID>pajoy</NameID><NameID>nak</NameID>",
-			"InventoryHeroList", string.Concat(new[] { "noon", "pajoy", "nak" }.Select(h => "<HeroProfileData ID=\"" + h + "_1\" NameID=\"" + h + "\"><Level>1</Level></HeroProfileData>"))));
+			"InventoryHeroList", string.Concat(new[] { "noon", "pajoy", "nak" }.Select(h => Seed.Hero(h)))));
 		for (int hero = 0; hero < 3; hero++)
 		{
 			game.Run("wait 3.5");

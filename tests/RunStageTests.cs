@@ -19,11 +19,6 @@ public class RunStageTests
 		}
 	}
 
-	static bool Shown(GameObject panel)
-	{
-		return panel.transform.localPosition == Vector3.zero;
-	}
-
 	static void Friends(string data)
 	{
 		File.WriteAllText(Path.Combine(data, "social.json"), "{\"id\":\"me\",\"firstName\":\"Player\",\"lastName\":\"\",\"friends\":["
@@ -66,8 +61,8 @@ public class RunStageTests
 	{
 		using Game game = Play(() =>
 		{
-			Profile().SelectedHeroList[0] = hero;
-			Profile().InventoryHeroList.Add(new HeroProfileData { Id = hero + "_1", NameId = hero, Level = 1 });
+			Game.Player.SelectedHeroList[0] = hero;
+			Game.Player.InventoryHeroList.Add(new HeroProfileData { Id = hero + "_1", NameId = hero, Level = 1 });
 		}, () => SpawnController.Instance.maxEnemy = 0);
 		PlayerController player = PlayerController.Instance;
 		SkillController skill = SkillController.Instance;
@@ -116,8 +111,8 @@ public class RunStageTests
 	{
 		using Game game = Play(() =>
 		{
-			Profile().SelectedHeroList[0] = "pajoy";
-			Profile().InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
+			Game.Player.SelectedHeroList[0] = "pajoy";
+			Game.Player.InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
 			Config<BossConfig>().bossDataList[0].Name = "RobotCow";
 			Config<ItemDropConfig>().ItemDropDataList.ForEach(d => d.chance = d.Name == "score1" ? 100 : 0);
 		}, () => SpawnController.Instance.maxEnemy = 0);

@@ -12,9 +12,10 @@ public class RunTests
 		return (T)Local.GetConfig(typeof(T));
 	}
 
-	internal static PlayerProfile Profile()
+	/// <summary>A panel the code shows by moving it to the origin.</summary>
+	internal static bool Shown(GameObject panel)
 	{
-		return (PlayerProfile)Local.GetProfile(typeof(PlayerProfile));
+		return panel.transform.localPosition == Vector3.zero;
 	}
 
 	/// <summary>
@@ -165,9 +166,9 @@ public class RunTests
 	[Fact]
 	public void PreRunBoostsScore100EachTheShieldHoldsThePowerUpDoublesShotsFor15SecondsAndTheFuelDoesNotDrain()
 	{
-		using Game game = Play(() => Profile().InventoryBoostupList.AddRange(new[] { "shield", "powerup", "fuel" }.Select(id => new InventoryItemData { Id = id, Amount = 1 })));
+		using Game game = Play(() => Game.Player.InventoryBoostupList.AddRange(new[] { "shield", "powerup", "fuel" }.Select(id => new InventoryItemData { Id = id, Amount = 1 })));
 		Assert.Equal(300, ScoreController.Instance.Score);
-		Assert.All(Profile().InventoryBoostupList, boost => Assert.Equal(0, boost.Amount));
+		Assert.All(Game.Player.InventoryBoostupList, boost => Assert.Equal(0, boost.Amount));
 		Assert.True(SpecialController.Instance.shieldObj.activeSelf);
 		Assert.Equal(4, FireController.Instance.bulletColorDamage);
 
@@ -197,7 +198,7 @@ public class RunTests
 	{
 		using Game game = new Game();
 		game.Run("wait 9");
-		HeroProfileData noon = Profile().GetHeroProfileDataByNameID("noon");
+		HeroProfileData noon = Game.Player.GetHeroProfileDataByNameID("noon");
 		(noon.Natk, noon.Nhp, noon.Nenergy) = (1, 2, 3);
 		game.Run("tap LobbyController.ShowPowerupPopup", "tap LobbyController.GoToGamePlay", "wait 1");
 
@@ -240,8 +241,8 @@ public class RunTests
 	{
 		using Game game = Play(() =>
 		{
-			Profile().SelectedHeroList.Add("pajoy");
-			Profile().InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
+			Game.Player.SelectedHeroList.Add("pajoy");
+			Game.Player.InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
 		});
 		PlayerController hero = PlayerController.Instance;
 		hero.OnDamage(9, null);

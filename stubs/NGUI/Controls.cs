@@ -99,14 +99,11 @@ public class UICenterOnChild : MonoBehaviour
 
 	public OnCenterCallback onCenter;
 
-	internal GameObject centeredObject;
-
 	public void CenterOn(Transform target)
 	{
-		centeredObject = target.gameObject;
 		transform.localPosition = new Vector3(-target.localPosition.x, -target.localPosition.y, transform.localPosition.z);
 		if (onCenter != null)
-			onCenter(centeredObject);
+			onCenter(target.gameObject);
 	}
 }
 
