@@ -1,5 +1,6 @@
 // The host's commands: what a player does to the running game (wait, tap, keys, show, load, quit).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -55,37 +56,60 @@ static class Commands
 		return (KeyCode)Enum.Parse(typeof(KeyCode), name);
 	}
 
-	/// <summary>What a tap on the button wired to Type.Method does; a disabled button ignores it.</summary>
+	/// <summary>
+	/// A player's tap: the button on the screen wired to Type.Method runs it (Type.Method@word: the one whose path, or
+	/// the ids the code gave its handler's component, hold the word); a disabled or hidden button does nothing. Without
+	/// a wired button, only NGUI's OnClick message reaches an object of that type on the screen (a toggle).
+	/// </summary>
 	static void Tap(string handler, string[] args)
 	{
-		int dot = handler.LastIndexOf('.');
-		string typeName = handler.Substring(0, Math.Max(dot, 0)), method = handler.Substring(dot + 1);
-		// The buttons wired to it: a player taps one on the screen, not one its panel has moved away.
+		string[] parts = handler.Split('@');
+		int dot = parts[0].LastIndexOf('.');
+		string typeName = parts[0].Substring(0, Math.Max(dot, 0)), method = parts[0].Substring(dot + 1);
+		Func<Component, MonoBehaviour, bool> named = (c, target) => parts.Length == 1 || Path(c.transform).Contains(parts[1]) || Ids(target).Contains(parts[1]);
 		Func<EventDelegate, bool> wired = d => d.target && d.target.GetType().Name == typeName && d.methodName == method;
-		UIButton[] buttons = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>())
-			.Where(b => b != null && b.onClick.Any(wired)).ToArray();
-		if (buttons.Length > 0)
+		UIButton[] buttons = Engine.AllObjects().Select(g => g.GetComponent<UIButton>()).Where(b => b != null && b.onClick.Any(wired)).ToArray();
+		if (buttons.Length == 0 && method == "OnClick")
 		{
-			UIButton button = buttons.FirstOrDefault(b => OnScreen(b.gameObject));
-			if (button == null)
-				Console.WriteLine("tap: the button for " + handler + " is not on the screen");
-			else if (!button.isEnabled)
-				Console.WriteLine("tap: the button for " + handler + " is disabled");
+			Component target = Engine.AllObjects().Where(g => g.activeInHierarchy && OnScreen(g))
+				.SelectMany(g => g.components.OfType<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName && named(c, c));
+			if (target == null)
+				Console.WriteLine("tap: no " + typeName + " on the screen");
 			else
-				Call(button.onClick.First(wired).target, method, args);
+				target.gameObject.SendMessage(method);
 			return;
 		}
-		MonoBehaviour target = Engine.AllObjects().Where(g => g.activeInHierarchy)
-			.SelectMany(g => g.components.OfType<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName);
-		if (target == null)
-			Console.WriteLine("tap: no active " + typeName);
+		if (buttons.Length == 0)
+		{
+			Console.WriteLine("tap: no button is wired to " + handler);
+			return;
+		}
+		UIButton button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && OnScreen(b.gameObject) && named(b, b.onClick.First(wired).target));
+		if (button == null)
+			Console.WriteLine("tap: no button for " + handler + " is shown");
+		else if (!button.isEnabled)
+			Console.WriteLine("tap: the button for " + handler + " is disabled");
 		else
-			Call(target, method, args);
+			Call(button.onClick.First(wired).target, method, args);
+	}
+
+	/// <summary>The ids the code gave a component and the data it holds (a material's, an offer's, a hero's): they tell apart the rows one prefab makes.</summary>
+	static IEnumerable<string> Ids(object owner, bool deeper = true)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			object value = f.GetValue(owner);
+			if (value is string id && f.Name.EndsWith("id", StringComparison.OrdinalIgnoreCase))
+				yield return id;
+			else if (deeper && value != null && !(value is UnityEngine.Object) && f.FieldType.IsClass && f.FieldType.Namespace != "System")
+				foreach (string inner in Ids(value, false))
+					yield return inner;
+		}
 	}
 
 	static void Call(MonoBehaviour target, string method, string[] args)
 	{
-		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
 		if (m == null)
 		{

@@ -22,6 +22,8 @@ static partial class Scenes
 		lobby.friendTabBT = Button(rank, "friendTabBT", lobby, "OpenFriendTab");
 		lobby.worldTabBT = Button(rank, "worldTabBT", lobby, "OpenWorldTab");
 		lobby.alltimeTabBT = Button(rank, "alltimeTabBT", lobby, "OpenAllTimeTab");
+		Button(lobby.mainGroup, "achievementTabBT", lobby, "OpenAchievement");
+		Button(lobby.mainGroup, "rankTabBT", lobby, "OpenTopRank");
 		lobby.friendPanel = Child(rank, "friendPanel");
 		lobby.topFriendGrid = List(lobby.friendPanel, "topFriendGrid", 30);
 		lobby.worldPanel = Child(rank, "worldPanel");
@@ -30,9 +32,21 @@ static partial class Scenes
 		lobby.topAllTimeGrid = List(lobby.topAllTimePanel, "topAllTimeGrid", 30);
 		lobby.mailboxPanel = Child(lobby.gameObject, "mailboxPanel", false);
 		lobby.mailboxGrid = List(lobby.mailboxPanel, "mailboxGrid", 30);
+		Button(lobby.mailboxPanel, "acceptAllBT", lobby, "AcceptAllGift");
+		Button(lobby.mailboxPanel, "closeBT", lobby, "CloseMailBox");
 		lobby.powerupPanel = Child(lobby.gameObject, "powerupPanel", false);
+		Button(lobby.powerupPanel, "startBT", lobby, "GoToGamePlay");
+		Button(lobby.powerupPanel, "closeBT", lobby, "ClosePowerup");
 		lobby.popupPanel = Child(lobby.gameObject, "popupPanel", false);
 		lobby.popupLB = Add<UILabel>(lobby.popupPanel, "popupLB");
+		Button(lobby.popupPanel, "closeBT", lobby, "CloseSuccessPanel");
+		// The main menu along the bottom.
+		GameObject menu = lobby.mainBottomPanel;
+		Button(menu, "playBT", lobby, "ShowPowerupPopup");
+		Button(menu, "baseBT", lobby, "OpenBase");
+		Button(menu, "requiteBT", lobby, "OpenRequite");
+		Button(menu, "mailBT", lobby, "OpenMailBox");
+		Button(menu, "inviteBT", lobby, "Invite");
 		lobby.userPF = Prefab("userPF");
 		lobby.userPF.AddComponent<UserSocialControl>();
 		lobby.mailPF = Prefab("mailPF");
@@ -46,6 +60,8 @@ static partial class Scenes
 		LobbyDialogueController dialogue = Add<LobbyDialogueController>(root, "Dialogue");
 		dialogue.dialoguePanel = dialogue.gameObject;
 		dialogue.realTextSpeed = 0.03f;
+		Button(dialogue.dialoguePanel, "nextBT", dialogue, "Next");
+		Button(dialogue.dialoguePanel, "skipBT", dialogue, "Skip");
 		dialogue.dialogueList = new List<string>
 		{
 			"The robot bosses have locked our friends away.", "Pick up to three heroes and fly out to free them.", "Shoot each boss in its weak colour!"
@@ -56,15 +72,21 @@ static partial class Scenes
 		top.lvUpParticle = Child(top.topPanel, "lvUpParticle", false);
 		EnergyController energy = Add<EnergyController>(top.topPanel, "Energy");
 		energy.purchaseEnergyPanel = Child(energy.gameObject, "purchaseEnergyPanel");
+		Button(energy.gameObject, "heartBT", energy, "ShowPurchaseHeart");
+		Button(energy.purchaseEnergyPanel, "buyBT", energy, "BuyHeart");
+		Button(energy.purchaseEnergyPanel, "closeBT", energy, "ClosePurchaseHeart");
 
 		SettingController setting = Add<SettingController>(root, "Setting");
 		setting.settingPanel = Away(setting.gameObject, "settingPanel");
 		setting.soundTG = Toggle(setting.settingPanel, "soundTG", setting, "OnSoundToggleChange");
 		setting.lanTG = Toggle(setting.settingPanel, "lanTG", setting, "OnLanToggleChange");
+		Button(menu, "settingBT", setting, "OpenSetting");
+		Button(setting.settingPanel, "closeBT", setting, "CloseSetting");
 		Fill(setting, setting.settingPanel);
 
 		NewsUIController news = Add<NewsUIController>(root, "News");
 		news.newsPanel = Away(news.gameObject, "newsPanel");
+		Button(news.newsPanel, "closeBT", news, "HideNewsPanel");
 		Fill(news, news.newsPanel);
 
 		Loading(root);
@@ -73,22 +95,30 @@ static partial class Scenes
 		particle.rewardParticle = Child(particle.gameObject, "rewardParticle");
 		Add<ParticleSystem>(particle.rewardParticle, "sparks");
 
-		Heroes(root);
+		Button(Heroes(root).basePanel, "closeBT", lobby, "CloseBase");
 		PowerUps(root, lobby.powerupPanel);
-		Offers(root);
-		Inventory(root);
+		RequiteController offers = Offers(root);
+		foreach (GameObject panel in new[] { offers.requiteStorePanelObj, offers.requiteDetailPanelObj, offers.requiteShowRewardPanelObj })
+			Button(panel, "closeBT", lobby, "CloseRequite");
+		Button(menu, "inventoryBT", Inventory(root), "OpenInventory");
 		Achievements(root, lobby.achievementGroup);
-		Shop(root);
+		PurchaseController shop = Shop(root);
+		Button(top.topPanel, "moneyBT", shop, "OpenMoneyInApp");
+		Button(top.topPanel, "jewelBT", shop, "OpenJewelInApp");
 	}
 
 	/// <summary>The hero roster (one card per hero of HeroConfig), the buy popup and the chosen heroes on show.</summary>
-	static void Heroes(GameObject root)
+	static BaseController Heroes(GameObject root)
 	{
 		BaseController roster = Add<BaseController>(root, "Base");
 		GameObject panel = roster.basePanel = Child(roster.gameObject, "basePanel", false);
 		roster.profilePanel = Child(panel, "profilePanel", false);
 		roster.matRequirePopupPanel = Child(panel, "matRequirePopupPanel", false);
 		roster.nomoneyPanel = Child(panel, "nomoneyPanel", false);
+		Button(panel, "profileBT", roster, "OpenProfile");
+		Button(roster.profilePanel, "closeBT", roster, "CloseProfile");
+		Button(roster.matRequirePopupPanel, "closeBT", roster, "CloseMatRequirePopup");
+		Button(roster.nomoneyPanel, "closeBT", roster, "CloseNotEnoughMoneyPanel");
 		roster.heroLevelGroup = Child(panel, "heroLevelGroup");
 		roster.heroLevelLB = Add<UILabel>(roster.heroLevelGroup, "heroLevelLB");
 		roster.nextHeroBT = Button(panel, "nextHeroBT", roster, "NextHero");
@@ -134,6 +164,7 @@ static partial class Scenes
 		BaseBuyHeroPopup buy = Add<BaseBuyHeroPopup>(root, "BuyHero");
 		buy.baseHeroPanel = Away(buy.gameObject, "baseHeroPanel");
 		buy.buyBT = Button(buy.baseHeroPanel, "buyBT", buy, "Buy");
+		Button(buy.baseHeroPanel, "closeBT", buy, "ClosePopup");
 		Fill(buy, buy.baseHeroPanel);
 
 		// The chosen heroes come in from the left, stop at the base and leave to the right.
@@ -153,6 +184,7 @@ static partial class Scenes
 		selected.hero2Spr = Add<UISprite>(selected.hero2, "spr");
 		selected.nextHeroBT = Button(selected.gameObject, "nextHeroBT", selected, "NextHero");
 		selected.prevHeroBT = Button(selected.gameObject, "prevHeroBT", selected, "PrevHero");
+		return roster;
 	}
 
 	/// <summary>The boost popup: one button per BoostupConfig id, and the detail with its buy, upgrade and invite.</summary>
@@ -175,7 +207,7 @@ static partial class Scenes
 	}
 
 	/// <summary>The sponsor offers: 8 slots, the detail, the 9-tile reward board and the list of what was paid.</summary>
-	static void Offers(GameObject root)
+	static RequiteController Offers(GameObject root)
 	{
 		RequiteController offers = Add<RequiteController>(root, "Requite");
 		offers.requiteNotiSpr = Add<UISprite>(offers.gameObject, "requiteNotiSpr");
@@ -206,10 +238,11 @@ static partial class Scenes
 		offers.showRewardPF = Prefab("showRewardPF");
 		offers.showRewardPF.AddComponent<RequiteShowRewardInfoScript>().panel = offers.showRewardPF.AddComponent<UIPanel>();
 		Fill(offers, store);
+		return offers;
 	}
 
 	/// <summary>The materials held, and the sale popup.</summary>
-	static void Inventory(GameObject root)
+	static InventoryController Inventory(GameObject root)
 	{
 		InventoryController inventory = Add<InventoryController>(root, "Inventory");
 		GameObject panel = inventory.inventoryPanel = Child(inventory.gameObject, "inventoryPanel", false);
@@ -218,6 +251,9 @@ static partial class Scenes
 		GameObject sale = inventory.salePopupPanel = Child(panel, "salePopupPanel", false);
 		inventory.saleNextBT = Button(sale, "saleNextBT", inventory, "SaleNextAmount");
 		inventory.salePrevBT = Button(sale, "salePrevBT", inventory, "SalePrevAmount");
+		Button(sale, "sellBT", inventory, "Sale");
+		Button(sale, "closeBT", inventory, "CloseSalePopup");
+		Button(panel, "closeBT", inventory, "CloseInventory");
 		inventory.matSpr = Add<UISprite>(sale, "matSpr");
 		inventory.saleAmountLB = Add<UILabel>(sale, "saleAmountLB");
 		inventory.saleCostLB = Add<UILabel>(sale, "saleCostLB");
@@ -225,6 +261,7 @@ static partial class Scenes
 		InventoryInfoScript card = inventory.inventoryPF.AddComponent<InventoryInfoScript>();
 		card.bt = Button(inventory.inventoryPF, "bt", card, "SelectInventory");
 		Fill(inventory, panel);
+		return inventory;
 	}
 
 	/// <summary>The achievement list (in the lobby's achievement group) and its reward panel.</summary>
@@ -236,6 +273,7 @@ static partial class Scenes
 		achievements.achScrollView = Add<UIScrollView>(group, "achScrollView");
 		achievements.rewardPanel = Child(achievements.gameObject, "rewardPanel", false);
 		achievements.rewardLB = Add<UILabel>(achievements.rewardPanel, "rewardLB");
+		Button(achievements.rewardPanel, "closeBT", achievements, "CloseReward");
 		achievements.achievementPF = Prefab("achievementPF");
 		AchievementInfoScript row = achievements.achievementPF.AddComponent<AchievementInfoScript>();
 		row.claimBT = Button(achievements.achievementPF, "claimBT", row, "Claim");
@@ -253,9 +291,11 @@ static partial class Scenes
 		shop.purchaseMoneyGrid.cellWidth = shop.purchaseJewelGrid.cellWidth = 400;
 		shop.nextPageBT = Button(panel, "nextPageBT", shop, "NextPage");
 		shop.prevPageBT = Button(panel, "prevPageBT", shop, "PrevPage");
+		Button(panel, "closeBT", shop, "CloseInApp");
 		shop.purchasePF = Prefab("purchasePF");
 		IAPInfoScript item = shop.purchasePF.AddComponent<IAPInfoScript>();
 		item.center = shop.purchasePF.AddComponent<CenterScript>();
+		Button(shop.purchasePF, "buyBT", item, "Buy");
 		Fill(shop, panel);
 		return shop;
 	}

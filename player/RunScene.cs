@@ -17,6 +17,11 @@ static partial class Scenes
 
 		GamePlayController play = Add<GamePlayController>(root, "GamePlay");
 		GameObject controls = play.controllerPanel = Child(play.gameObject, "controllerPanel");
+		// What Win shows: play again, or back to the lobby.
+		play.resultObj = Child(play.gameObject, "resultObj", false);
+		play.resultLB = Add<UILabel>(play.resultObj, "resultLB");
+		Button(play.resultObj, "playAgainBT", play, "PlayAgain");
+		Button(play.resultObj, "mainMenuBT", play, "GoToMainMenu");
 
 		GamePlayTutorial tutorial = Add<GamePlayTutorial>(root, "Tutorial");
 		tutorial.tutorialPanel = Away(tutorial.gameObject, "tutorialPanel");
@@ -48,6 +53,7 @@ static partial class Scenes
 		Box(fire.fireBT.gameObject, 100, 100);
 		SkillController skill = Add<SkillController>(root, "Skill");
 		skill.skillBT = Button(controls, "skillBT", skill, "UseSkill");
+		skill.skillBT.isEnabled = false;
 		skill.skillGroup = Child(skill.gameObject, "skillGroup", false);
 		PauseController pause = Add<PauseController>(root, "Pause");
 		Button(controls, "pauseBT", pause, "Pause");

@@ -40,8 +40,8 @@ public class HeroTests
 		Assert.Equal(new[] { false, true, false }, new[] { roster.atkPlusBT.isEnabled, roster.hpPlusBT.isEnabled, roster.energyPlusBT.isEnabled });
 		Assert.Contains("basePanel/heroNameLB: Noon", game.Run("show"));
 
-		// A swipe that centres the last card shows that hero; next hides at the end.
-		Engine.Call(() => roster.centerOnChild.CenterOn(Card("bear").transform));
+		// The last card shows that hero; next hides at the end.
+		game.Run("tap BaseController.NextHero", "tap BaseController.NextHero", "tap BaseController.NextHero");
 		Assert.Equal("Bear", roster.heroNameLB.text);
 		Assert.False(roster.nextHeroBT.gameObject.activeSelf);
 		game.Run("tap BaseController.PrevHero", "tap BaseController.OpenProfile");
@@ -81,18 +81,18 @@ public class HeroTests
 		using Game game = new Game(data => Seed.Profile(data, "InventoryHeroList", Seed.Hero("noon") + Seed.Hero("pajoy") + Seed.Hero("nak") + Seed.Hero("bear")));
 		game.Run("wait 9", "tap LobbyController.OpenBase");
 
-		foreach (string hero in new[] { "pajoy", "nak" })
-			Engine.Call(() => Card(hero).SelectUnSelectHero());
+		// The cards in order: pajoy, noon, heartrocker, nak, bear; the one in the middle of the screen is tapped.
+		string select = "tap BaseHeroInfoScript.SelectUnSelectHero", next = "tap BaseController.NextHero", prev = "tap BaseController.PrevHero";
+		game.Run(select, next, next, next, select);
 		Assert.Equal(new[] { "noon", "pajoy", "nak" }, Game.Player.SelectedHeroList);
 		Assert.Equal("3", Card("nak").selectNumberLB.text);
 
-		Engine.Call(() => Card("bear").SelectUnSelectHero());
+		game.Run(next, select);
 		Assert.Equal(new[] { "pajoy", "nak", "bear" }, Game.Player.SelectedHeroList);
 		Assert.False(Card("noon").selectNumberGroup.activeSelf);
 		Assert.Equal(new[] { "1", "2", "3" }, new[] { "pajoy", "nak", "bear" }.Select(h => Card(h).selectNumberLB.text));
 
-		foreach (string hero in new[] { "pajoy", "nak", "bear" })
-			Engine.Call(() => Card(hero).SelectUnSelectHero());
+		game.Run(prev, prev, prev, prev, select, next, next, next, select, next, select);
 		Assert.Equal(new[] { "bear" }, Game.Player.SelectedHeroList);
 		Assert.Equal("1", Card("bear").selectNumberLB.text);
 	}
@@ -176,8 +176,7 @@ public class HeroTests
 		Assert.Equal("2", power.powerupBTList[0].amountLB.text);
 		Assert.False(power.upgradeBT.gameObject.activeSelf);
 
-		PowerUpBTInfo shield = power.powerupBTList.Single(b => b.id == "shield");
-		Engine.Call(shield.ClickButton);
+		game.Run("tap PowerUpBTInfo.ClickButton@shield");
 		Assert.True(power.inviteBT.gameObject.activeSelf && !power.buyBT.gameObject.activeSelf);
 		game.Run("tap PowerUpController.Invite", "wait 0.1");
 		Assert.True(power.buyBT.gameObject.activeSelf && power.buyBT.isEnabled);
@@ -198,8 +197,7 @@ public class HeroTests
 		using Game game = new Game(data => Seed.Account(data, 2));
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
 		PowerUpController power = PowerUpController.Instance;
-		PowerUpBTInfo fuel = power.powerupBTList.Single(b => b.id == "fuel");
-		Engine.Call(fuel.ClickButton);
+		game.Run("tap PowerUpBTInfo.ClickButton@fuel");
 
 		game.Run("tap PowerUpController.Invite", "wait 0.1");
 		Assert.Equal(2, Game.Player.BUFuelCount);
@@ -209,8 +207,7 @@ public class HeroTests
 		Assert.True(power.buyBT.gameObject.activeSelf);
 
 		Game.Player.BUFuelCount = CloudControl.Instance.DateTime.AddSeconds(2).Ticks;
-		Engine.Call(fuel.ClickButton);
-		game.Run("wait 3");
+		game.Run("tap PowerUpBTInfo.ClickButton@shield", "tap PowerUpBTInfo.ClickButton@fuel", "wait 3");
 		Assert.Equal(0, Game.Player.BUFuelCount);
 		Assert.True(power.inviteBT.gameObject.activeSelf && !power.buyBT.gameObject.activeSelf);
 	}

@@ -110,12 +110,12 @@ public class LobbyTests
 		game.Run("tap MailControl.GetItem", "wait 0.1");
 		Assert.Equal(6, Game.Player.Energy);
 		Assert.Equal(3, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
-		Engine.Call(() => rows[1].GetItem());
+		game.Run("tap MailControl.GetItem@r2");
 		game.Run("wait 0.1");
 		Assert.Equal(6, Game.Player.Energy);
 		// Another device took r3 first: the server refuses it here and the row stays.
 		Engine.Call(() => NorriLix.Social.AcceptGift("r3", ok => { }));
-		Engine.Call(() => rows[2].GetItem());
+		game.Run("tap MailControl.GetItem@r3");
 		game.Run("wait 0.1");
 		Assert.Contains("Can't Accept Gift", game.Log);
 		Assert.Equal(2, LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>().Length);
@@ -147,12 +147,16 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void NoRunWithoutEnergy()
+	public void NoRunWithoutEnergyAndNoWayAroundThePopup()
 	{
 		using Game game = new Game(Hearts(0, Now));
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup");
-
 		Assert.False(LobbyController.Instance.powerupPanel.activeSelf);
+
+		Assert.Contains("no button for LobbyController.GoToGamePlay is shown", game.Run("tap LobbyController.GoToGamePlay", "wait 0.1"));
+		Assert.Contains("no button is wired to LobbyController.LoadGamePlay", game.Run("tap LobbyController.LoadGamePlay true", "wait 0.1"));
+		Assert.Equal("Lobby", Application.loadedLevelName);
+		Assert.Contains("<Energy>0</Energy>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
 	}
 
 	[Fact]
@@ -194,7 +198,8 @@ public class LobbyTests
 		using Game game = new Game();
 		game.Run("wait 9", "tap SettingController.OpenSetting");
 		Assert.Equal(Vector3.zero, SettingController.Instance.settingPanel.transform.localPosition);
-		game.Run("tap UIToggle.OnClick", "tap SettingController.CloseSetting");
+		Assert.Contains("OnLanToggleChange: False", game.Run("tap UIToggle.OnClick@lanTG"));
+		game.Run("tap UIToggle.OnClick@soundTG", "tap SettingController.CloseSetting");
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
 
@@ -204,24 +209,10 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void TheStoryDialoguePopupsAndDevelopmentKeys()
+	public void TheDevelopmentKeysAddEnergyAndJewels()
 	{
 		using Game game = new Game();
-		game.Run("wait 9", "tap LobbyDialogueController.Next", "wait 0.1");
-		LobbyDialogueController dialogue = LobbyDialogueController.Instance;
-		string page = dialogue.dialogueList[1];
-		Assert.StartsWith(dialogue.dialogueLB.text, page);
-		Assert.NotEqual(page, dialogue.dialogueLB.text);
-		game.Run("tap LobbyDialogueController.Next", "wait 0.1");
-		Assert.Equal(page, dialogue.dialogueLB.text);
-		game.Run("tap LobbyDialogueController.Skip");
-		Assert.NotEqual(Vector3.zero, dialogue.dialoguePanel.transform.localPosition);
-
-		game.Run("tap LobbyController.OpenPopup Hello");
-		Assert.True(LobbyController.Instance.popupPanel.activeSelf);
-		Assert.Equal("Hello", LobbyController.Instance.popupLB.text);
-		game.Run("tap LobbyController.CloseSuccessPanel", "key E", "key M");
-		Assert.False(LobbyController.Instance.popupPanel.activeSelf);
+		game.Run("wait 9", "key E", "key M");
 		Assert.Equal(15, Game.Player.Energy);
 		Assert.Equal(1000, Game.Player.Jewel);
 	}

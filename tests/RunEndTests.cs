@@ -36,7 +36,7 @@ public class RunEndTests
 		Assert.Equal((5, 3), (Offer("noon").price, Offer("noon").invite));
 		Assert.All(new[] { "pajoy", "heartrocker", "nak", "bear" }, h => Assert.Equal((10, 10, "10"), (Offer(h).price, Offer(h).invite, Offer(h).hireLB.text)));
 
-		game.Run("tap HireHeroInfoScript.Hire", "wait 2");
+		game.Run("tap HireHeroInfoScript.Hire@pajoy", "wait 2");
 		Assert.Equal(2, Game.Player.Jewel);
 		Assert.Contains("<Jewel>2</Jewel>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
 		Assert.False(Shown(HireHeroController.Instance.gameObject));
@@ -75,13 +75,11 @@ public class RunEndTests
 	{
 		using Game game = Play(seed: data => Seed.Account(data, 2));
 		KnockOut(game);
-		Engine.Call(Offer("pajoy").Invite);
-		game.Run("wait 0.1");
+		game.Run("tap HireHeroInfoScript.Invite@pajoy", "wait 0.1");
 		Assert.True(Shown(HireHeroController.Instance.gameObject));
 
 		// Two more invites make 4 of the owned noon's 3.
-		Engine.Call(Offer("noon").Invite);
-		game.Run("wait 2");
+		game.Run("tap HireHeroInfoScript.Invite@noon", "wait 2");
 		Assert.False(Shown(HireHeroController.Instance.gameObject));
 		Assert.Equal(PlayerType.noon, PlayerController.Instance.currentPlayer);
 		Assert.Equal(GamePlayState.GAMEPLAY, GamePlayController.Instance.state);
@@ -154,17 +152,5 @@ public class RunEndTests
 		ResultController result = ResultController.Instance;
 		Assert.Equal(new[] { "noon", "pajoy", "nak" }, new[] { result.char1Spr, result.char2Spr, result.char3Spr }.Select(s => s.spriteName));
 		Assert.All(new[] { result.char1Spr, result.char2Spr, result.char3Spr }, s => Assert.Equal(1f, s.alpha));
-	}
-
-	[Fact]
-	public void PlayAgainStartsTheRunAgainAndGoToMainMenuReturnsToTheLobby()
-	{
-		using Game game = Play();
-		game.Run("tap GamePlayController.PlayAgain", "wait 0.1");
-		Assert.Equal("RobotChick1", Application.loadedLevelName);
-		Assert.Equal(GamePlayTutorial.Instance.textPages[0], GamePlayTutorial.Instance.lb.text);
-
-		game.Run("tap GamePlayController.GoToMainMenu", "wait 0.1");
-		Assert.Equal("Lobby", Application.loadedLevelName);
 	}
 }

@@ -54,6 +54,7 @@ public class RunTests
 		GamePlayTutorial tutorial = GamePlayTutorial.Instance;
 		Assert.Equal("RobotChick1", Application.loadedLevelName);
 		Assert.Equal(tutorial.textPages[0], tutorial.lb.text);
+		Assert.Contains("disabled", game.Run("tap SkillController.UseSkill"));
 
 		game.Run("tap GamePlayTutorial.NextPage", "tap GamePlayTutorial.NextPage");
 		Assert.Equal(tutorial.textPages[2], tutorial.lb.text);

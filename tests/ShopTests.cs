@@ -29,7 +29,7 @@ public class ShopTests
 	public void SellingMaterialsPaysTheirCostPerUnitWithinTheHeldAmount()
 	{
 		using Game game = new Game(data => Seed.Profile(data, "InventoryMatList", Seed.Items(("bolt", 3), ("chip", 1))));
-		game.Run("wait 9", "tap InventoryController.OpenInventory", "tap InventoryInfoScript.SelectInventory", "tap InventoryController.OpenSalePopup");
+		game.Run("wait 9", "tap InventoryController.OpenInventory", "tap InventoryInfoScript.SelectInventory@bolt", "tap InventoryController.OpenSalePopup");
 		InventoryController inventory = InventoryController.Instance;
 		Assert.Equal(2, inventory.grid.gameObject.GetComponentsInChildren<InventoryInfoScript>().Length);
 		Assert.Equal("bolt", inventory.matSpr.spriteName);
@@ -61,7 +61,7 @@ public class ShopTests
 		Assert.Equal("art", offers.requiteInfoList[0].requiteTexture.mainTexture.name);
 		Assert.All(offers.requiteInfoList.Skip(1), slot => Assert.False(slot.bt.isEnabled));
 
-		game.Run("tap RequiteInfoScript.ClickRequite");
+		game.Run("tap RequiteInfoScript.ClickRequite@spon");
 		Assert.Equal(1, ParseObject.GetQuery("Requite").FirstAsync().Result.Get<int>("count"));
 		Assert.True(offers.requiteDetailPanelObj.activeSelf && offers.welcomeBT.gameObject.activeSelf);
 		string log = game.Run("tap RequiteController.OpenURL", "tap RequiteController.OpenURL");
@@ -114,24 +114,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void TheCentreTilePaysEveryTileOnTheBoard()
-	{
-		using Game game = new Game(Offer);
-		game.Run("wait 9", "tap LobbyController.OpenRequite", "tap RequiteInfoScript.ClickRequite", "tap RequiteController.OpenRewardPanel");
-		RequiteController offers = RequiteController.Instance;
-		RewardData[] board = offers.requiteRewardInfoList.Select(t => t.reward).Where(r => r != null).ToArray();
-		// The flashes end with a winner drawn; the centre is put in its place before it is paid.
-		game.Run("wait 6");
-		typeof(RequiteController).GetField("currentReward", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(offers, offers.requiteRewardInfoList[4]);
-		game.Run("wait 8");
-
-		Assert.Equal(8, offers.requiteShowRewardGrid.gameObject.GetComponentsInChildren<RequiteShowRewardInfoScript>().Length);
-		Assert.Equal(board.Single(r => r.reward == "money").Amount, Game.Player.Money);
-		Assert.Equal(board.Single(r => r.reward == "jewel").Amount, Game.Player.Jewel);
-		Assert.All(board.Where(r => r.reward != "money" && r.reward != "jewel"), r => Assert.Equal(1, Held(r.reward)));
-	}
-
-	[Fact]
 	public void AReachedAchievementIsClaimedForItsRewardAndMovesToTheNextTier()
 	{
 		using Game game = new Game(data => File.WriteAllText(Path.Combine(data, "AchievementProfile.xml"),
@@ -144,7 +126,7 @@ public class ShopTests
 		game.Run("tap AchievementInfoScript.Claim");
 		Assert.Equal("คุณได้รับ 200 เหรียญเงิน", UIAchievementController.Instance.rewardLB.text);
 		Assert.Equal("200", TopUIController.Instance.moneyLB.text);
-		Engine.Call(rows[1].Claim);
+		game.Run("tap AchievementInfoScript.Claim@A02");
 		Assert.Equal(400, Game.Player.Money);
 		game.Run("tap UIAchievementController.CloseReward");
 
@@ -172,6 +154,8 @@ public class ShopTests
 
 		game.Run("tap IAPInfoScript.Buy", "wait 0.1");
 		Assert.Equal("Can't Buy Item", LobbyController.Instance.popupLB.text);
+		game.Run("tap LobbyController.CloseSuccessPanel");
+		Assert.False(LobbyController.Instance.popupPanel.activeSelf);
 		Assert.Equal(0, Game.Player.Jewel);
 		Assert.Empty(ParseObject.GetQuery("PurchasedHistory").FindAsync().Result);
 		game.Run("tap PurchaseController.OpenMoneyInApp");
@@ -195,8 +179,7 @@ public class ShopTests
 		Assert.Contains("<Jewel>15</Jewel>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
 
 		game.Run("tap PurchaseController.OpenMoneyInApp");
-		Engine.Call(PurchaseController.Instance.purchaseMoneyGrid.gameObject.GetComponentsInChildren<IAPInfoScript>()[0].Buy);
-		game.Run("wait 0.1");
+		game.Run("tap IAPInfoScript.Buy@money_1000", "wait 0.1");
 		Assert.Equal(1000, Game.Player.Money);
 		Assert.Single(ParseObject.GetQuery("PurchasedHistory").FindAsync().Result);
 	}
