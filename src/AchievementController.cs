@@ -68,9 +68,8 @@ public class AchievementController : MonoBehaviour {
     }
     public bool CanClaim(string _obj) {
         AchievementProfileData data = objectToAchievementDataDic[_obj];
-        // Level indexes the next unclaimed tier, so it must be below the detail list's count or
-        // the lookup throws.
-        if(data.Amount >= objectToAchievementDic[data.Obj].AchievementDetailList[data.Level].Amount) {
+        // Level indexes the next unclaimed tier; past the last tier the achievement is finished.
+        if(data.Level < objectToAchievementDic[data.Obj].AchievementDetailList.Count && data.Amount >= objectToAchievementDic[data.Obj].AchievementDetailList[data.Level].Amount) {
             return true;
         }
         return false;

@@ -16,13 +16,13 @@ public class AchievementInfoScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Setup must run before UpdateData or Claim, which read the cached ach and achData. Level
-	/// indexes AchievementDetailList directly, so it must be within that list.
+	/// Setup must run before UpdateData or Claim, which read the cached ach and achData. A finished
+	/// achievement (Level past its last tier) shows its last tier.
 	/// </summary>
 	public void Setup(NorriLix.Achievement _ach, NorriLix.AchievementProfileData _achData, bool _canClaim, UIScrollView _scrollView) {
 		dragScrollView.scrollView = _scrollView;
-		topicLB.text = _ach.AchievementDetailList[_achData.Level].Name;
-		detailLB.text = _ach.AchievementDetailList[_achData.Level].Detail;
+		topicLB.text = _ach.AchievementDetailList[Mathf.Min(_achData.Level, _ach.AchievementDetailList.Count - 1)].Name;
+		detailLB.text = _ach.AchievementDetailList[Mathf.Min(_achData.Level, _ach.AchievementDetailList.Count - 1)].Detail;
 
 		ach = _ach;
 		achData = _achData;
@@ -35,8 +35,8 @@ public class AchievementInfoScript : MonoBehaviour {
 	}
 
 	public void UpdateData(bool _canClaim) {
-		topicLB.text = ach.AchievementDetailList[achData.Level].Name;
-		detailLB.text = ach.AchievementDetailList[achData.Level].Detail;
+		topicLB.text = ach.AchievementDetailList[Mathf.Min(achData.Level, ach.AchievementDetailList.Count - 1)].Name;
+		detailLB.text = ach.AchievementDetailList[Mathf.Min(achData.Level, ach.AchievementDetailList.Count - 1)].Detail;
 
 		if (_canClaim) {
 			claimBT.isEnabled = true;

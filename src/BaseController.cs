@@ -549,6 +549,14 @@ public class BaseController : MonoBehaviour {
         LobbyController.Instance.OpenPopup(detail);
     }
 
+    /// <summary>
+    /// A hero just bought shows as owned at once: its level and the plus buttons.
+    /// </summary>
+    public void AddOwnedHero(NorriLix.HeroProfileData heroProfileData) {
+        nameIdToHeroProfileDataDic[heroProfileData.NameId] = heroProfileData;
+        SetBaseInfo(heroProfileData.NameId);
+    }
+
     public void CloseMatRequirePopup() {
         matRequirePopupPanel.SetActive(false);
     }

@@ -379,8 +379,7 @@ public class BossEnemyController : MonoBehaviour {
 			ParticleController.Instance.ShowParticle(ParticleType.RightBullet, gameObject);
 		}
 		
-		// Listeners are told only while the boss is Active, so hits after OnDie change hp
-		// silently.
+		// Listeners are told only while the boss is Active.
 		if (onDamage != null && bossState == BossState.Active) {
 			onDamage(_damage);
 		}

@@ -902,6 +902,8 @@ public class CloudControl : MonoBehaviour
 
                 if (needSaveAllProfile)
                 {
+                    // The device's profiles too, as Cloud.SaveProfile writes them: the sign-in reads those.
+                    Local.SaveProfile();
                     foreach (BentoProfile _profile in profileList)
                     {
                         parseObject[_profile.GetType().Name] = _profile.GetXML();

@@ -60,18 +60,35 @@ public class IAPInfoScript : MonoBehaviour
 
 		if (success)
 		{
-			if (inLobby) LobbyController.Instance.ShowPopup("Success");
+			if (inLobby)
+			{
+				LobbyController.Instance.ShowPopup("Success");
+			}
 
 			string[] str = iapItem.Description.Split(' ');
 
 			if (PurchaseController.Instance.CurrentType == PurchaseController.PurchaseType.Jewel)
 			{
 				CloudControl.Instance.SavePurchasedHistory(player.Jewel,int.Parse(str[0]),null);
-				if (inLobby) TopUIController.Instance.AddJewel(int.Parse(str[0])); else player.Jewel += int.Parse(str[0]);
+				if (inLobby)
+				{
+					TopUIController.Instance.AddJewel(int.Parse(str[0]));
+				}
+				else
+				{
+					player.Jewel += int.Parse(str[0]);
+				}
 			}
 			else
 			{
-				if (inLobby) TopUIController.Instance.AddMoney(int.Parse(str[0])); else player.Money += int.Parse(str[0]);
+				if (inLobby)
+				{
+					TopUIController.Instance.AddMoney(int.Parse(str[0]));
+				}
+				else
+				{
+					player.Money += int.Parse(str[0]);
+				}
 			}
 			
 

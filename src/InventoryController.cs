@@ -174,6 +174,12 @@ public class InventoryController : MonoBehaviour
 		TopUIController.Instance.AddMoney(saleCost);
 		currentInventory.matData.Amount -= saleAmount;
 		currentInventory.UpdateInventory();
+		if (currentInventory.matData.Amount <= 0)
+		{
+			// The card goes with its last unit: nothing is chosen, as when the inventory opens.
+			currentInventory = null;
+			saleBT.isEnabled = false;
+		}
 		UpdateInventory();
 		CloseSalePopup();
 

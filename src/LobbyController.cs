@@ -262,6 +262,7 @@ public class LobbyController : MonoBehaviour
 	{
 		topRankGroup.SetActive(false);
 		achievementGroup.SetActive(true);
+		UIAchievementController.Instance.UpdateAchievement();
 	}
 
 	public void OpenTopRank()

@@ -117,7 +117,13 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void Out () {
+		// The hero that is out takes no more pickups; the next hero's walk-in turns its collider on again.
+		InActiveCollider();
 		GamePlayController.Instance.OnDie();
+		// The prototype scene (Moeye) starts no run: no chosen heroes to follow, no hire or result screen.
+		if (GamePlayController.Instance.Player == null) {
+			return;
+		}
 		if (GamePlayController.Instance.HeroIndex < GamePlayController.Instance.Player.SelectedHeroList.Count) {
 			GamePlayController.Instance.SetNextCharacter();
 		}

@@ -267,6 +267,8 @@ public class ScoreController : MonoBehaviour{
 	public int UpdateBoostupScore(){
 		if(SpecialController.Instance.TypeToBoostupDataDic.ContainsKey(SpecialType.ScoreUp)){
 			score = (int)(this.Score + (this.Score * (SpecialController.Instance.TypeToBoostupDataDic[SpecialType.ScoreUp].Amount * 0.01f)));
+		} else {
+			score = this.Score;
 		}
 		if (player.HighScore < score) {
 			player.HighScore = score;

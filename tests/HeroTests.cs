@@ -67,6 +67,13 @@ public class HeroTests
 		Assert.True(Card("pajoy").selectBT.gameObject.activeSelf && !Card("pajoy").buyBT.gameObject.activeSelf);
 		Assert.Equal(2, AchievementController.Instance.ObjectToAchievementDataDic["HaveCharacter"].Amount);
 		Assert.NotEqual(Vector3.zero, popup.baseHeroPanel.transform.localPosition);
+		// The bought hero shows as owned at once, and its achievement can be claimed.
+		BaseController roster = BaseController.Instance;
+		Assert.Equal("Level: 1", roster.heroLevelLB.text);
+		Assert.True(roster.heroLevelGroup.activeSelf && roster.atkPlusBT.isEnabled);
+		game.Run("tap LobbyController.CloseBase", "tap LobbyController.OpenAchievement", "tap AchievementInfoScript.Claim@A01");
+		Assert.Equal(200, Game.Player.Money);
+		game.Run("tap LobbyController.OpenBase");
 
 		// heartrocker, two cards on, costs 50: the popup's button is off.
 		game.Run("tap BaseController.NextHero", "tap BaseController.NextHero", "tap BaseHeroInfoScript.BuyHero");
@@ -161,19 +168,22 @@ public class HeroTests
 		using Game game = new Game(data =>
 		{
 			Seed.Account(data, 3);
-			Seed.Profile(data, "Money", 1000, "Exp", 150, "InventoryBoostupList", Seed.Items(("epu", 1)));
+			Seed.Profile(data, "Money", 1000, "Exp", 150);
 		});
-		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap PowerUpBTInfo.ClickButton");
+		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap PowerUpBTInfo.ClickButton@ecu");
 		PowerUpController power = PowerUpController.Instance;
-		Assert.Equal("Player exp +1% after every run.", power.detailLB.text);
-		Assert.Equal("100", power.upgradeCostLB.text);
+		Assert.Equal("Hero exp +0% after every run.", power.detailLB.text);
 		Assert.False(power.buyBT.gameObject.activeSelf || power.inviteBT.gameObject.activeSelf);
 
-		// Player level 2: one more level, then the cap.
+		// A new player holds no boost: the first upgrade costs the base cost, the next cost x held; player level 2 is the cap.
+		Assert.Equal("100", power.upgradeCostLB.text);
 		game.Run("tap PowerUpController.Buy");
 		Assert.Equal(900, Game.Player.Money);
-		Assert.Equal(2, Game.Player.GetBoostItemByID("epu").Amount);
-		Assert.Equal("2", power.powerupBTList[0].amountLB.text);
+		Assert.Equal("100", power.upgradeCostLB.text);
+		game.Run("tap PowerUpController.Buy");
+		Assert.Equal(800, Game.Player.Money);
+		Assert.Equal(2, Game.Player.GetBoostItemByID("ecu").Amount);
+		Assert.Equal("2", power.powerupBTList.Single(b => b.id == "ecu").amountLB.text);
 		Assert.False(power.upgradeBT.gameObject.activeSelf);
 
 		game.Run("tap PowerUpBTInfo.ClickButton@shield");
@@ -184,7 +194,7 @@ public class HeroTests
 		game.Run("wait 1");
 		Assert.Equal("29days 23:59:59", power.timeoutLB.text);
 		game.Run("tap PowerUpController.Buy");
-		Assert.Equal(700, Game.Player.Money);
+		Assert.Equal(600, Game.Player.Money);
 		Assert.Equal(1, Game.Player.GetBoostItemByID("shield").Amount);
 		Assert.Contains("<InventoryItemData ID=\"shield\">", SavedProfile(game));
 		game.Run("tap LobbyController.ClosePowerup");

@@ -125,6 +125,10 @@ public class LobbyTests
 		Assert.Single(LobbyController.Instance.mailboxGrid.gameObject.GetComponentsInChildren<MailControl>());
 		game.Run("tap LobbyController.CloseMailBox");
 		Assert.True(LobbyController.Instance.mainGroup.activeSelf && !LobbyController.Instance.mailboxPanel.activeSelf);
+
+		// The hearts are kept on the device for the next start.
+		game.Restart();
+		Assert.Contains("TopUI/Energy/energyLB: 7", game.Run("wait 9", "show"));
 	}
 
 	[Fact]

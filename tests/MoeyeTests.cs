@@ -35,5 +35,10 @@ public class MoeyeTests
 		Assert.Equal(3, thrown.Length);
 		Assert.All(thrown.Zip(stones.positionObjList), p => Assert.True(p.First.transform.position == p.Second.transform.position));
 		Assert.False(stones.leftOpenStone.gameObject.activeSelf || stones.leftCloseStone.gameObject.activeSelf);
+
+		// A second sweep takes the hero out; the prototype has no run to end.
+		game.Run("key H", "wait 4");
+		Assert.Equal(0, PlayerController.Instance.hp);
+		Assert.DoesNotContain("Exception", game.Log);
 	}
 }

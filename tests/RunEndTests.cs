@@ -50,6 +50,22 @@ public class RunEndTests
 	}
 
 	[Fact]
+	public void WithoutAnSuBoostTheResultEndsOnTheTotalTheHireScreenShowed()
+	{
+		using Game game = Play();
+		Engine.Call(() => ScoreController.Instance.AddBulletScore(100, Vector3.zero, EnemyColor.red));
+		KnockOut(game);
+		// The hero that is out takes no more pickups.
+		Assert.False(PlayerController.Instance.GetComponent<Collider>().enabled);
+		string total = HireHeroController.Instance.scoreLB.text;
+		game.Run("wait 2", "tap HireHeroController.Skip", "wait 0.1", "tap ResultController.GoToMainMenu");
+
+		Assert.Equal(total, ResultController.Instance.scoreLB.text);
+		Assert.Equal(total, Game.Player.HighScore + string.Empty);
+		Assert.Equal(total, ParseObject.GetQuery("Score").FirstAsync().Result.Get<int>("score") + string.Empty);
+	}
+
+	[Fact]
 	public void ShortOfJewelsTheHireOpensTheJewelShopWhosePurchaseAnswersInTheRun()
 	{
 		using Game game = Play();

@@ -47,6 +47,9 @@ public class ShopTests
 		Assert.Equal(30, Game.Player.Money);
 		Assert.Equal("chip", Assert.Single(inventory.grid.gameObject.GetComponentsInChildren<InventoryInfoScript>()).matData.Id);
 		Assert.Contains("<Money>30</Money>", File.ReadAllText(Path.Combine(game.Data, "PlayerProfile.xml")));
+		// The sold-out card is no longer chosen: no sale opens on it.
+		Assert.Contains("disabled", game.Run("tap InventoryController.OpenSalePopup"));
+		Assert.Equal(0, Held("bolt"));
 		game.Run("tap InventoryController.CloseInventory");
 		Assert.False(inventory.inventoryPanel.activeSelf);
 	}
@@ -135,6 +138,23 @@ public class ShopTests
 		Assert.Equal(new[] { 2, 1000 }, rows.Take(2).Select(r => r.AchData.Amount));
 		Assert.False(rows[0].claimBT.isEnabled || rows[1].claimBT.isEnabled);
 		Assert.Contains("<Level>1</Level>", File.ReadAllText(Path.Combine(game.Data, "AchievementProfile.xml")));
+	}
+
+	[Fact]
+	public void TheLastTierIsClaimedOnceAndItsRowStaysAtTheNextLoad()
+	{
+		using Game game = new Game(data => File.WriteAllText(Path.Combine(data, "AchievementProfile.xml"),
+			"<AchievementProfile><AchievementList><AchievementProfileData ID=\"A02\" Object=\"Score\"><Level>1</Level><Amount>20000</Amount></AchievementProfileData></AchievementList></AchievementProfile>"));
+		game.Run("wait 9", "tap LobbyController.OpenAchievement", "tap AchievementInfoScript.Claim@A02", "tap UIAchievementController.CloseReward");
+		Assert.Equal(5, Game.Player.Jewel);
+		AchievementInfoScript row = UIAchievementController.Instance.achGrid.gameObject.GetComponentsInChildren<AchievementInfoScript>().Single(r => r.AchData.Id == "A02");
+		Assert.Equal("High scorer", row.topicLB.text);
+		Assert.False(row.claimBT.isEnabled);
+
+		game.Restart();
+		game.Run("wait 9", "tap LobbyController.OpenAchievement");
+		Assert.DoesNotContain("Exception", game.Log);
+		Assert.Equal(AchievementController.Instance.AchievPrF.AchievementList.Count, UIAchievementController.Instance.achGrid.gameObject.GetComponentsInChildren<AchievementInfoScript>().Length);
 	}
 
 	[Fact]

@@ -58,10 +58,11 @@ namespace NorriLix
 			get { return Path.Combine(Application.persistentDataPath, "social.json"); }
 		}
 
-		// Queued on the main loop (the current task scheduler), so it runs after the caller's frame.
+		// Queued on the main loop (the current task scheduler), so it runs after the caller's frame; an exception
+		// in the answer is logged as the engine logs one.
 		static void Later(Action answer)
 		{
-			Task.CompletedTask.ContinueWith(t => answer());
+			Task.CompletedTask.ContinueWith(t => Engine.Protect(answer));
 		}
 
 		static void Save()
@@ -103,7 +104,7 @@ namespace NorriLix
 			Later(() => callback(found));
 		}
 
-		/// <summary>Invites every friend on the list (the network's invite dialog prints who it went to).</summary>
+		/// <summary>Invites every friend on the list (the network's invite dialog prints how many it went to).</summary>
 		public static void Invite(SocialInviteSuccess callback)
 		{
 			int count = account.friends.Count;

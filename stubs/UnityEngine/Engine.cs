@@ -229,7 +229,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Protect(Action action)
+		internal static void Protect(Action action)
 		{
 			try
 			{

@@ -173,6 +173,11 @@ namespace UnityEngine
 			return (float)Math.Sin(f);
 		}
 
+		public static int Min(int a, int b)
+		{
+			return Math.Min(a, b);
+		}
+
 		internal static float Clamp01(float value)
 		{
 			return Math.Clamp(value, 0f, 1f);
