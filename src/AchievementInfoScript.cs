@@ -21,8 +21,8 @@ public class AchievementInfoScript : MonoBehaviour {
 	/// </summary>
 	public void Setup(NorriLix.Achievement _ach, NorriLix.AchievementProfileData _achData, bool _canClaim, UIScrollView _scrollView) {
 		dragScrollView.scrollView = _scrollView;
-		topicLB.text = _ach.AchievementDetailList[Mathf.Min(_achData.Level, _ach.AchievementDetailList.Count - 1)].Name;
-		detailLB.text = _ach.AchievementDetailList[Mathf.Min(_achData.Level, _ach.AchievementDetailList.Count - 1)].Detail;
+		topicLB.text = ShownTier(_ach, _achData).Name;
+		detailLB.text = ShownTier(_ach, _achData).Detail;
 
 		ach = _ach;
 		achData = _achData;
@@ -35,14 +35,19 @@ public class AchievementInfoScript : MonoBehaviour {
 	}
 
 	public void UpdateData(bool _canClaim) {
-		topicLB.text = ach.AchievementDetailList[Mathf.Min(achData.Level, ach.AchievementDetailList.Count - 1)].Name;
-		detailLB.text = ach.AchievementDetailList[Mathf.Min(achData.Level, ach.AchievementDetailList.Count - 1)].Detail;
+		topicLB.text = ShownTier(ach, achData).Name;
+		detailLB.text = ShownTier(ach, achData).Detail;
 
 		if (_canClaim) {
 			claimBT.isEnabled = true;
 		} else {
 			claimBT.isEnabled = false;
 		}
+	}
+
+	// The next unclaimed tier, or the last one once every tier is claimed.
+	static NorriLix.AchievementDetail ShownTier(NorriLix.Achievement _ach, NorriLix.AchievementProfileData _achData) {
+		return _ach.AchievementDetailList[Mathf.Min(_achData.Level, _ach.AchievementDetailList.Count - 1)];
 	}
 
 	void Start () {

@@ -552,9 +552,9 @@ public class BaseController : MonoBehaviour {
     /// <summary>
     /// A hero just bought shows as owned at once: its level and the plus buttons.
     /// </summary>
-    public void AddOwnedHero(NorriLix.HeroProfileData heroProfileData) {
-        nameIdToHeroProfileDataDic[heroProfileData.NameId] = heroProfileData;
-        SetBaseInfo(heroProfileData.NameId);
+    public void AddOwnedHero(string nameId) {
+        nameIdToHeroProfileDataDic[nameId] = player.GetHeroProfileDataByNameID(nameId);
+        SetBaseInfo(nameId);
     }
 
     public void CloseMatRequirePopup() {

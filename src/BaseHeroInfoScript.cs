@@ -91,7 +91,7 @@ public class BaseHeroInfoScript : MonoBehaviour {
             LobbyParticle.Instance.ShowRewardParticle(buyBT.gameObject);
             TopUIController.Instance.RemoveJewel(cost);
             BaseController.Instance.Player.AddHeroToInventory(heroData);
-            BaseController.Instance.AddOwnedHero(BaseController.Instance.Player.GetHeroProfileDataByNameID(heroData.NameId));
+            BaseController.Instance.AddOwnedHero(heroData.NameId);
             this.CanSelectHero();
             AchievementController.Instance.SubmitAchievement(AchievementType.HaveCharacter, 1);
             NorriLix.Cloud.SaveProfile(null);
