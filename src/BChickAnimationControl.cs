@@ -29,8 +29,8 @@ public class BChickAnimationControl : MonoBehaviour {
 
 	EnemyAnimationCallback onDieCallback, onAttackCallback;
 	/// <summary>
-	/// -1 means no attack sequence. 0 waits on preAttack or a 0.5 s timer. 1 waits for attack to
-	/// finish before looping.
+	/// -1 means no attack sequence. 0 waits on preAttack, or a 0.5 s timer without it. 1 waits for
+	/// attack to finish before looping.
 	/// </summary>
 	int cntAttackState=-1;
 
@@ -97,10 +97,9 @@ public class BChickAnimationControl : MonoBehaviour {
 						up.ResetToBeginning();
 					}
 				}
-				else
+				else if(preAttack==null)
 				{
-					// Reached when preAttack is absent or still playing. cntTime is reset only on
-					// the path without preAttack.
+					// Without preAttack a 0.5 s timer stands in for it; ChangeAnimation resets cntTime.
 					cntTime+=Time.deltaTime;
 					if(cntTime>=0.5f)
 					{
@@ -125,12 +124,15 @@ public class BChickAnimationControl : MonoBehaviour {
 			}else if(cntAttackState==1)
 			{
 				// attack has finished: switch to attackLoop, which stays on until another state is
-				// set.
-				if(!attack.isPlaying)//wait finish
+				// set. Without attack the up loop stays on.
+				if(attack==null || !attack.isPlaying)//wait finish
 				{
-					attack.gameObject.SetActive(false);
-					attackLoop.gameObject.SetActive(true);
-					attackLoop.ResetToBeginning();
+					if(attack!=null)
+					{
+						attack.gameObject.SetActive(false);
+						attackLoop.gameObject.SetActive(true);
+						attackLoop.ResetToBeginning();
+					}
 
 					cntAttackState=-1;
 					if(onAttackCallback!=null)

@@ -213,6 +213,8 @@ public class BChickController : BossEnemyController {
 	}
 
 	void AnimHurt(){
+		// A hit during the sway, the sweep or the way back leaves the attack running to its end.
+		if(currentState==EnemyState.ATTACK) return;
 		currentState					=	EnemyState.HURT;
 		anim.ChangeAnimation(BChickAnimationControl.BRChickState.HURT);
 		// Restarting the timer keeps repeated hits from returning to idle early.

@@ -315,7 +315,7 @@ public class BCowController : BossEnemyController
 			}
 			else
 			{
-				ParticleController.Instance.ShowBarrier(BossType.ROBOTCHICK, gameObject);
+				ParticleController.Instance.ShowBarrier(BossType.ROBOTCOW, gameObject);
 				SoundController.Instance.PlayBossSfx(GamePlayController.Instance.bossType, BossSoundType.shield);
 				AnimBarrier();
 			}

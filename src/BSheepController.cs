@@ -376,7 +376,7 @@ public class BSheepController : BossEnemyController
 			{
 				SoundController.Instance.PlayBossSfx(GamePlayController.Instance.bossType, BossSoundType.shield);
 				AnimBarrier();
-				ParticleController.Instance.ShowBarrier(BossType.ROBOTCHICK, gameObject);
+				ParticleController.Instance.ShowBarrier(BossType.ROBOTSHEEP, gameObject);
 			}
 		}
 	}
