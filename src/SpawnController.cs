@@ -130,8 +130,10 @@ public class SpawnController : MonoBehaviour {
 		}
 
 
-		// BossIndex selects from this ordered list.
-		this.currentEnemyData = enemyDataList[GamePlayController.Instance.BossIndex];
+		// BossIndex selects from this ordered list, when it has an entry there.
+		if (GamePlayController.Instance.BossIndex < enemyDataList.Count) {
+			this.currentEnemyData = enemyDataList[GamePlayController.Instance.BossIndex];
+		}
 
 		// Pre-warms 10 inactive enemies of each kind. The pools grow on demand when these run out.
 		for (int i=0; i<10; i++) {
@@ -227,7 +229,7 @@ public class SpawnController : MonoBehaviour {
 			scp = bulletList [0];
 			bulletList.RemoveAt(0);
 		} else {
-			scp = NGUITools.AddChild (gameObject, itemBulletPF).transform.GetChild(0).GetComponent<ItemDropScript> ();
+			scp = NGUITools.AddChild (itemPanel, itemBulletPF).transform.GetChild(0).GetComponent<ItemDropScript> ();
 		}
 		return scp;
 	}
@@ -282,8 +284,8 @@ public class SpawnController : MonoBehaviour {
 
 	private int lastRandomPath = -1;
 	/// <summary>
-	/// Returns empty when there is no config or no paths. Otherwise it rerolls until the index
-	/// differs from the previous pick.
+	/// Returns empty when there is no config or no paths. Otherwise, with more than one path, it
+	/// rerolls until the index differs from the previous pick.
 	/// </summary>
 	protected string RandomPathID()
 	{
@@ -292,7 +294,7 @@ public class SpawnController : MonoBehaviour {
 			return string.Empty;
 		}
 		var random = UnityEngine.Random.Range(0, settingConfig.PathIDList.Count);
-		while(random == lastRandomPath)
+		while(random == lastRandomPath && settingConfig.PathIDList.Count > 1)
 		{
 			random = UnityEngine.Random.Range(0, settingConfig.PathIDList.Count);
 		}
