@@ -233,6 +233,9 @@ static partial class Scenes
 		chick.anim.red = Add<MiniChickAnimationScript>(chick.anim.gameObject, "red");
 		chick.anim.yellow = Add<MiniChickAnimationScript>(chick.anim.gameObject, "yellow");
 		chick.anim.blue = Add<MiniChickAnimationScript>(chick.anim.gameObject, "blue");
+		// The hurt and die clips play once: a chick's death waits for each to end.
+		foreach (MiniChickAnimationScript c in new[] { chick.anim.red, chick.anim.yellow, chick.anim.blue })
+			(c.hurt, c.die) = (Effect(c.gameObject, "hurt"), Effect(c.gameObject, "die"));
 		return pf;
 	}
 
@@ -245,6 +248,8 @@ static partial class Scenes
 		cow.anim.red = Add<MiniCowAnimationScript>(cow.anim.gameObject, "red");
 		cow.anim.yellow = Add<MiniCowAnimationScript>(cow.anim.gameObject, "yellow");
 		cow.anim.blue = Add<MiniCowAnimationScript>(cow.anim.gameObject, "blue");
+		foreach (MiniCowAnimationScript c in new[] { cow.anim.red, cow.anim.yellow, cow.anim.blue })
+			(c.hurt, c.die) = (Effect(c.gameObject, "hurt"), Effect(c.gameObject, "die"));
 		return pf;
 	}
 

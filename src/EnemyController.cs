@@ -109,7 +109,7 @@ public class EnemyController : MonoBehaviour {
 		
 		if(isBump){
 			// Once both axes have decayed to zero the bump ends, and StopBump resumes the path.
-			if(bumpDiffPos == Vector3.zero){
+			if(bumpDiffPos.x == 0 && bumpDiffPos.y == 0){
 				StopBump();
 			}else{
 				// Each step shifts the leg start by speed*bumpDiffPos*0.05. Each axis then decays
@@ -232,7 +232,8 @@ public class EnemyController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Resumes the same leg at its current movingTime, because nextPathObj is kept.
+	/// Resumes the same leg at its current movingTime, because nextPathObj is kept. A dead enemy
+	/// stays off its path.
 	/// </summary>
 	public void StopStun(){
 		if(isStun == false){
@@ -241,7 +242,9 @@ public class EnemyController : MonoBehaviour {
 		isStun = false;
 		cntStunTime = 0.0f;
 		stunTime = 0.0f;		
-		MoveFollowPath();	
+		if(hp > 0){
+			MoveFollowPath();	
+		}
 	}	
 	//-------------- Stun
 	//////////////////////////////////////////////////////
@@ -395,9 +398,11 @@ public class EnemyController : MonoBehaviour {
 		}		
 		isBump = false;
 		
-		MoveFollowPath();
+		// A dead enemy stays off its path, and listeners are not told its bump ended.
+		if(hp > 0){
+			MoveFollowPath();
+		}
 		
-		// Listeners are not told a bump ended for a dead enemy.
 		if(onBumpEndEnemy != null && hp > 0){
 			onBumpEndEnemy();
 		}

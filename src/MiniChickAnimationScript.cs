@@ -85,12 +85,12 @@ public class MiniChickAnimationScript : MonoBehaviour
 			hurt.gameObject.SetActive (true);
 			hurt.ResetToBeginning ();
 			break;
-		// Entering DIE hides every other clip and reports completion at once through the stored
-		// callback.
+		// Entering DIE plays the hurt clip; LateUpdate then plays die and reports completion
+		// through the stored callback.
 		case EnemyState.DIE:
-			if (finishAnimCallback != null) {
-				finishAnimCallback ();
-			}
+			hurt.gameObject.SetActive (true);
+			hurt.ResetToBeginning ();
+			isWaitShowDie = true;
 			break;
 		// BUMP restarts the idle clip, and the bump sprite itself stays hidden.
 		case EnemyState.BUMP:

@@ -86,9 +86,10 @@ public class MiniCowAnimationScript : MonoBehaviour
 				hurt.ResetToBeginning();
 				break;
 			case EnemyState.DIE:
-				// DIE turns no sprite on here and calls the finish callback at once.
-				if (finishAnimCallback != null)
-					finishAnimCallback();
+				// DIE plays the hurt clip; LateUpdate then plays die and calls the finish callback.
+				hurt.gameObject.SetActive(true);
+				hurt.ResetToBeginning();
+				isWaitShowDie = true;
 				break;
 			case EnemyState.BUMP:
 				// BUMP reuses the idle sprite, restarted from the first frame.
@@ -101,7 +102,7 @@ public class MiniCowAnimationScript : MonoBehaviour
 
 	public void CallDie(EnemyAnimationCallback callback)
 	{
-		// The callback must be stored before ChangeAnimation, because DIE calls it immediately.
+		// The callback is stored before ChangeAnimation, which starts the death sequence.
 		finishAnimCallback = callback;
 		ChangeAnimation(EnemyState.DIE);
 	}
