@@ -252,13 +252,13 @@ public class EnemyAssistController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// When both kinds are enabled, this reports the sailor list only.
+	/// When both kinds are enabled, either list counts.
 	/// </summary>
 	public bool IsRunning {
 		get {
 			if (enemyAssistData != null) {
 				if (enemyAssistData.HasSailor) {
-					return activeSailorList.Count > 0;
+					return activeSailorList.Count > 0 || (enemyAssistData.HasTitan && activeTitonList.Count > 0);
 				}
 				else if (enemyAssistData.HasTitan) {
 					return activeTitonList.Count > 0;

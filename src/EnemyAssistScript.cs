@@ -125,6 +125,7 @@ public class EnemyAssistScript : MonoBehaviour
 	/// Unlike InActive, this does not tell the controller.
 	/// </summary>
 	public void Stop() {
+		isActive = false;
 		nextPathObj = null;
 		transform.localPosition = Vector2.up * 10000;
 		
@@ -136,7 +137,11 @@ public class EnemyAssistScript : MonoBehaviour
 	}
 
 	public void OnDamage(int dmg) {
-		// Each hit restarts the scale tween. The scale resets 1 s after the last non-fatal hit.
+		// A helper already shot down takes no more hits, so it dies once.
+		if (hp <= 0) {
+			return;
+		}
+		// Each hit restarts the scale tween. The scale resets 1 s after the last hit.
 		if (IsInvoking("StopBump")) {
 			CancelInvoke("StopBump");
 		}
@@ -154,9 +159,7 @@ public class EnemyAssistScript : MonoBehaviour
 			
 			InActive();
 		}
-		else {
-			Invoke("StopBump", 1);
-		}
+		Invoke("StopBump", 1);
 		
 		ParticleController.Instance.ShowParticle(ParticleType.MiniHurt, gameObject);
 
