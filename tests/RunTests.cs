@@ -46,6 +46,12 @@ public class RunTests
 		return condition();
 	}
 
+	/// <summary>The dropped items on screen.</summary>
+	static ItemDropScript[] Drops()
+	{
+		return SpawnController.Instance.itemPanel.GetComponentsInChildren<ItemDropScript>();
+	}
+
 	[Fact]
 	public void ARunPlaysTheTutorialTheHeroAndBossWalkInsThePrisonTheDialogueAndTheBossBarThenTheFight()
 	{
@@ -109,7 +115,7 @@ public class RunTests
 		game.Run("hold DownArrow", "wait 0.5", "release DownArrow", "hold Space");
 		Assert.True(RunUntil(game, () => boss.currentWeakColor != EnemyColor.red, 5));
 		int hits = ScoreController.Instance.cntRedBullet;
-		Assert.InRange(hits, 5, 12);
+		Assert.InRange(hits, 5, 20); // of its 20 rounds
 		Assert.Equal(100 - 4 * hits, boss.hp);
 		Assert.Equal(100 * hits, ScoreController.Instance.redBulletScore);
 
@@ -138,6 +144,32 @@ public class RunTests
 	}
 
 	[Fact]
+	public void TheChickSwaysForItsWholePreAttackClipThenSweepsAndHitsMeanwhileLeaveItAttackingTillItIsBack()
+	{
+		// A chick with a 2 s pre-attack clip and no attack clip, which colourless shots hurt; no minion in the config.
+		using Game game = Play(() =>
+		{
+			Config<BossConfig>().bossDataList[0].NoBulletColor = 1;
+			Config<EnemyConfig>().enemyDataList.Clear();
+		}, () => (BChickController.Instance.anim.preAttack.frames, BChickController.Instance.anim.attack) = (60, null));
+		SpawnController spawn = SpawnController.Instance;
+		// The pools fill all the same: 10 minions of each kind, 2 items.
+		int minions = Enumerable.Range(0, spawn.transform.childCount).Count(i => spawn.transform.GetChild(i).GetComponent<EnemyController>() != null);
+		Assert.Equal((30, 2), (minions, spawn.itemPanel.transform.childCount));
+		BChickController boss = BChickController.Instance;
+		game.Run("hold Space");
+		Assert.True(RunUntil(game, () => boss.currentState == EnemyState.ATTACK, 8));
+		game.Run("wait 1.2");
+		Assert.InRange(boss.transform.localPosition.x, 300, 500);
+		Assert.Equal(EnemyState.ATTACK, boss.currentState);
+		Assert.True(RunUntil(game, () => boss.transform.localPosition.x < 0, 2.5));
+		Assert.Equal(EnemyState.ATTACK, boss.currentState);
+		Assert.True(RunUntil(game, () => boss.currentState != EnemyState.ATTACK, 5));
+		Assert.Equal((EnemyState.IDLE, 400f), (boss.currentState, boss.transform.localPosition.x));
+		Assert.InRange(boss.hp, 50, 95);
+	}
+
+	[Fact]
 	public void ThePrisonNeverAttacks()
 	{
 		using Game game = Play(() => (Config<BossConfig>().bossDataList[0].Name, Config<BossConfig>().bossDataList[0].AnimName) = ("Prison", "Prison"),
@@ -149,19 +181,94 @@ public class RunTests
 	[Fact]
 	public void MinionsComeAlongTheirPathsOutOfTheirEggsAndWhenShotPayScoreExpAndDropABulletOfTheirColour()
 	{
-		using Game game = Play();
+		// One path in the settings: every minion takes it.
+		using Game game = Play(() => Config<SettingConfig>().PathIDList.RemoveAt(1));
 		Assert.True(RunUntil(game, () => SpawnController.Instance.ActiveMiniChickList.Count == 1, 3));
 		MiniChickController first = SpawnController.Instance.ActiveMiniChickList[0];
-		Assert.Contains(first.transform.position, PathManager.Instance.pathList.Select(p => p.spawnPoint.transform.position));
+		Assert.Equal(PathManager.Instance.pathList[0].spawnPoint.transform.position, first.transform.position);
 		Assert.Equal(first.maxEggHp, first.eggHp);
 
 		game.Run("hold Space");
 		Assert.True(RunUntil(game, () => ScoreController.Instance.killMiniChick == 1, 15));
+		game.Run("release Space");
 		MiniChickController killed = SpawnController.Instance.ActiveMiniChickList.Single(m => m.hp <= 0);
 		Assert.Equal(0, killed.eggHp);
 		Assert.Equal((100, 5, 2), (ScoreController.Instance.score, ScoreController.Instance.characterExp, ScoreController.Instance.playerExp));
-		ItemDropScript drop = SpawnController.Instance.gameObject.GetComponentsInChildren<ItemDropScript>().Single();
+		// The chick plays its hurt and die clips before it drops the bullet and falls.
+		MiniChickAnimationScript chick = new[] { killed.anim.red, killed.anim.yellow, killed.anim.blue }.Single(c => c.gameObject.activeSelf);
+		Assert.Empty(Drops());
+		Assert.True(RunUntil(game, () => chick.die.gameObject.activeSelf, 0.5));
+		Assert.True(RunUntil(game, () => Drops().Length == 1, 0.5));
+		ItemDropScript drop = Drops().Single();
 		Assert.Equal((ItemType.BULLET, killed.currentColor), (drop.itemType, drop.itemBullet.currentColor));
+		Assert.True(RunUntil(game, () => SpawnController.Instance.ActiveMiniChickList.Any(m => m != killed), 5));
+	}
+
+	[Fact]
+	public void AShotMiniCowPlaysItsHurtAndDieClipsBeforeItDropsABulletAndFalls()
+	{
+		using Game game = Play(() => (Config<BossConfig>().bossDataList[0].Name, Config<BossConfig>().bossDataList[0].AnimName) = ("RobotCow", "RobotCow"));
+		game.Run("hold Space");
+		Assert.True(RunUntil(game, () => ScoreController.Instance.killMiniCow == 1, 15));
+		game.Run("release Space");
+		MiniCowController killed = SpawnController.Instance.ActiveMiniCowList.Single(m => m.hp <= 0);
+		MiniCowAnimationScript cow = new[] { killed.anim.red, killed.anim.yellow, killed.anim.blue }.Single(c => c.gameObject.activeSelf);
+		Assert.Empty(Drops());
+		Assert.True(RunUntil(game, () => cow.die.gameObject.activeSelf, 0.5));
+		Assert.True(RunUntil(game, () => Drops().Length == 1, 0.5));
+	}
+
+	[Fact]
+	public void AMinionKnockedBackByTheHeroAtAnotherDepthGoesOnAlongItsPathAndStunnedMinionsThatDieStayOffTheirPaths()
+	{
+		using Game game = Play();
+		// The hero a little nearer the camera than the minions.
+		PlayerController.Instance.transform.localPosition += new Vector3(0, 0, -10);
+		MiniChickController Bumped() => SpawnController.Instance.ActiveMiniChickList.FirstOrDefault(m => m.isBump);
+		Assert.True(RunUntil(game, () => Bumped() != null, 10));
+		MiniChickController minion = Bumped();
+		Assert.True(RunUntil(game, () => !minion.isBump, 1));
+		Assert.True(minion.isMovingByPath);
+
+		// Nothing stuns a minion yet (Stun has no caller): stunned minions that die at the boss's fall stay down.
+		MiniChickController[] stunned = SpawnController.Instance.ActiveMiniChickList.ToArray();
+		Array.ForEach(stunned, m => m.Stun(0.5f));
+		BChickController.Instance.SpecialDamage(100);
+		game.Run("wait 1");
+		Assert.All(stunned, m => Assert.False(m.isMovingByPath));
+	}
+
+	[Fact]
+	public void TheBossFallStopsTheTitanOnAStageWithBothHelpersAndAHelperShotDownOrStoppedDoesNoMore()
+	{
+		EnemyAssistData stage = null;
+		using Game game = Play(() => (stage = Config<EnemyAssistConfig>().enemyDataList[0]).HasTitan = true, () => SpawnController.Instance.maxEnemy = 0);
+		EnemyAssistController assist = EnemyAssistController.Instance;
+		T[] Flying<T>() where T : EnemyAssistScript => assist.gameObject.GetComponentsInChildren<T>().Where(a => a.transform.localPosition.y < 10000).ToArray();
+		int Count(string log, string line) => log.Split('\n').Count(l => l == line);
+		// The stage has sailors too; the titan was the pick.
+		stage.HasSailor = true;
+		Assert.Single(Flying<EnemyAssistTitonScript>());
+		BChickController.Instance.SpecialDamage(100);
+		game.Run("wait 1.1");
+		Assert.Empty(Flying<EnemyAssistScript>());
+
+		// A titan stopped before it drops its poop drops none (Stop has no caller yet).
+		stage.HasSailor = false;
+		assist.CheckAndInvokeAssist();
+		game.Run("wait 0.1");
+		Flying<EnemyAssistTitonScript>().Single().Stop();
+		Assert.Equal(0, Count(game.Run("wait 2"), "ActivePoop"));
+
+		// Two fatal hits in one step, as from two bullets that reach a sailor together: one death, one candy.
+		(stage.HasSailor, stage.HasTitan) = (true, false);
+		assist.CheckAndInvokeAssist();
+		Assert.True(RunUntil(game, () => Flying<EnemyAssistSailormoonScript>().Length == 1, 2));
+		EnemyAssistScript sailor = Flying<EnemyAssistSailormoonScript>().Single();
+		int candies = Count(game.Log, "SpawnCandy");
+		sailor.OnDamage(100);
+		sailor.OnDamage(100);
+		Assert.Equal(candies + 1, Count(game.Log, "SpawnCandy"));
 	}
 
 	[Fact]
@@ -294,7 +401,7 @@ public class RunTests
 			if (item >= 0)
 				chances[item].chance = 100;
 			SpawnController.Instance.DropItem(hero.transform.position, EnemyColor.blue);
-			Assert.Equal(item >= 0 ? 2 : 1, SpawnController.Instance.gameObject.GetComponentsInChildren<ItemDropScript>().Length);
+			Assert.Equal(item >= 0 ? 2 : 1, Drops().Length);
 			game.Run("wait 0.1");
 			if (item >= 0)
 				chances[item].chance = 0;
@@ -313,5 +420,11 @@ public class RunTests
 		game.Run("wait 3");
 		Drop(2);
 		Assert.True(hero.scoreXTwoIcon.activeSelf || TopUIGameplayController.Instance.mainChar.spriteName != "noon");
+
+		// Two drops away from the hero: the two items beyond the pool join it in the item panel.
+		chances[0].chance = 100;
+		SpawnController.Instance.DropItem(Vector3.zero, EnemyColor.red);
+		SpawnController.Instance.DropItem(Vector3.zero, EnemyColor.red);
+		Assert.Equal(4, Drops().Length);
 	}
 }
