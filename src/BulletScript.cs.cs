@@ -86,7 +86,7 @@ public class BulletScript : MonoBehaviour
                 transform.localPosition += dirDownRightPos * speed;
                 if (transform.localPosition.x > Screen.width)
                 {
-                    if (transform.localPosition.y > Screen.height * -1)
+                    if (transform.localPosition.y < Screen.height * -1)
                         ResetFire();
                 }
             }

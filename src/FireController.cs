@@ -373,6 +373,9 @@ public class FireController : MonoBehaviour {
 			// position.
 			bullet = NGUITools.AddChild(bulletPanel, activeBulletList[0].gameObject).GetComponent<BulletScript>();
 			bullet.gameObject.SetActive(false);
+			// The copy starts straight, as a pooled bullet does, whatever way the original flies.
+			bullet.direction = BulletScript.Direction.RIGHT;
+			bullet.transform.eulerAngles = Vector3.zero;
 		}
 		activeBulletList.Add(bullet);
 		return bullet;
@@ -404,6 +407,8 @@ public class FireController : MonoBehaviour {
 	private void HideFireFx(){
 		fireFx.enabled = false;
 		fireFx.Sprite.alpha = 0;
+		// A hidden flash has nothing left to wait for; the next shot shows it again.
+		isNeedCheckFireDelay = false;
 	}
 	
 	private void ShowFireFx(){		

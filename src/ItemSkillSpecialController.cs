@@ -202,8 +202,7 @@ public class ItemSkillSpecialController : MonoBehaviour
 	}
 	/// <summary>
 	/// Kills up to five on-screen minions, 0.2 seconds apart, then deals a tenth of the boss's max
-	/// HP and adds 50 score. In the chick branch the boss is only hit when at least one minion is
-	/// active. In the cow and sheep branches the boss is hit even with no minions.
+	/// HP and adds 50 score. The boss is hit even with no minions.
 	/// </summary>
 	private IEnumerator NoonSkill()
 	{
@@ -231,11 +230,10 @@ public class ItemSkillSpecialController : MonoBehaviour
 						break;
 					}
 				}
-
-				BChickController.Instance.SpecialDamage (NoonDmgBoss (BChickController.Instance.maxHp));
-				ScoreController.Instance.AddScore (50, BChickController.Instance.transform.position);
-				ParticleController.Instance.ShowParticle (ParticleType.RightBullet, gameObject);
 			}
+			BChickController.Instance.SpecialDamage (NoonDmgBoss (BChickController.Instance.maxHp));
+			ScoreController.Instance.AddScore (50, BChickController.Instance.transform.position);
+			ParticleController.Instance.ShowParticle (ParticleType.RightBullet, gameObject);
 		}
 		else if (GamePlayController.Instance.bossType == BossType.ROBOTCOW) 
 		{

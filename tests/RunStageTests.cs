@@ -143,6 +143,48 @@ public class RunStageTests
 	}
 
 	[Fact]
+	public void WithNoMinionOutTheNoonHelperStillHitsTheChick()
+	{
+		using Game game = Play(() =>
+		{
+			Game.Player.SelectedHeroList[0] = "pajoy";
+			Game.Player.InventoryHeroList.Add(new HeroProfileData { Id = "pajoy_1", NameId = "pajoy", Level = 1 });
+		}, () => SpawnController.Instance.maxEnemy = 0);
+		BChickController boss = BChickController.Instance;
+		// A skill drop's roll picks the helper; called until it is noon's, whose hit lands at once.
+		int hp;
+		do
+		{
+			hp = boss.hp;
+			ItemSkillSpecialController.Instance.RandomSkill();
+		} while (TopUIGameplayController.Instance.mainChar.spriteName != "noon");
+		Assert.Equal(hp - boss.maxHp / 10, boss.hp);
+	}
+
+	[Fact]
+	public void EachShotShowsTheMuzzleFlashAndACopiedBulletStartsStraight()
+	{
+		using Game game = Play(null, () => SpawnController.Instance.maxEnemy = 0);
+		FireController fire = FireController.Instance;
+		BulletScript[] Flying() => fire.bulletPanel.GetComponentsInChildren<BulletScript>();
+		// A tap's release hides the flash; the next shot shows it again.
+		game.Run("wait 0.5", "key Space", "wait 0.5", "hold Space", "wait 0.05");
+		Assert.Equal(1f, fire.fireFx.Sprite.alpha);
+		game.Run("release Space", "wait 2");
+
+		// The nak and heartrocker helper streams fire together (as two skill drops start them). The first volley's
+		// straight bullet strikes at once (as on a minion just ahead), so at the next volley the pool is dry and the
+		// oldest bullet in flight is an angled one: the heartrocker's burning shot still flies straight.
+		Assert.Empty(Flying());
+		fire.StartNakSpecial();
+		fire.StartHRKSpecial();
+		Assert.True(RunUntil(game, () => Flying().Length == 4, 1));
+		fire.ResetFire(Flying().Single(b => b.direction == BulletScript.Direction.RIGHT && b.skillType == SKILLTYPE.NONE));
+		Assert.True(RunUntil(game, () => Flying().Count(b => b.skillType == SKILLTYPE.BURN) == 2, 1));
+		Assert.All(Flying().Where(b => b.skillType == SKILLTYPE.BURN), b => Assert.Equal((BulletScript.Direction.RIGHT, 0f), (b.direction, b.transform.eulerAngles.z)));
+	}
+
+	[Fact]
 	public void HelpersComeByStageHitTheHeroAreShotDownForCandyAndStopWhenTheBossFallsWhichLeavesFuel()
 	{
 		using Game game = Play(null, () => SpawnController.Instance.maxEnemy = 0);
