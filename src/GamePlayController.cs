@@ -236,7 +236,10 @@ public class GamePlayController : MonoBehaviour
 		FireController.Instance.OnResetPressTime();
 		FireController.Instance.DisabledFire();
 		MovementController.Instance.StopAndDisableMove();
-		Debug.Log(CloudControl.Instance.TopFriend[Random.Range(0, CloudControl.Instance.TopFriend.Count)].firstName);
+		if(CloudControl.Instance.TopFriend.Count > 0)
+		{
+			Debug.Log(CloudControl.Instance.TopFriend[Random.Range(0, CloudControl.Instance.TopFriend.Count)].firstName);
+		}
 		Debug.Log(NorriLix.Social.FirstName);
 		bossIndex++;
 		// When every boss is beaten, the index wraps to 0 and the prisoner screen takes over.

@@ -238,6 +238,8 @@ public class RunStageTests
 	{
 		using Game game = Play(null, () => SpawnController.Instance.maxEnemy = 0);
 		PlayerController.Instance.Immortal();
+		// No friends' board loaded (its query failed): the next stage comes all the same.
+		CloudControl.Instance.TopFriend.Clear();
 		// A hit after the kill (the noon skill's, say) pays nothing again.
 		BChickController.Instance.SpecialDamage(100);
 		BChickController.Instance.SpecialDamage(10);
