@@ -583,6 +583,7 @@ public class ResultController : MonoBehaviour
 			
 			resultObj.SetActive(true);
 			scoreLB.text = ScoreController.Instance.score + string.Empty;
+			scoreWhiteGlowObj.SetActive(false);
 			
 			redBullet.bulletSpr.gameObject.SetActive(false);
 			yellowBullet.bulletSpr.gameObject.SetActive(false);
@@ -620,6 +621,7 @@ public class ResultController : MonoBehaviour
 				char2Spr.alpha = 1;
 				char2Spr.spriteName = player.SelectedHeroList[1];
 				char2Spr.MakePixelPerfect();
+				char2Spr.transform.localScale = new Vector3(0.5f, 0.5f, 1);
 				char2LB.text = player.GetHeroProfileDataByNameID(player.SelectedHeroList[1]).Level + string.Empty;
 				_nextHeroData = heroCF.GetNextLevelByID(ScoreController.Instance.SelectedHeroProfileList[1].Id);
 				if(_nextHeroData != null)

@@ -277,6 +277,7 @@ public class TopUIGameplayController : MonoBehaviour {
 		mainChar.spriteName = nextChar.spriteName;
 		mainChar.MakePixelPerfect ();
 		TweenPosition.Begin(mainCharGroup, 0.5f, Vector3.zero);
+		CancelInvoke ("HideChar");
 		Invoke ("HideChar", 5.5f);
 		charIndex++;
 	}
@@ -287,6 +288,7 @@ public class TopUIGameplayController : MonoBehaviour {
 		mainChar.spriteName = _sprName;
 		mainChar.MakePixelPerfect ();
 		TweenPosition.Begin(mainCharGroup, 0.5f, Vector3.zero);
+		CancelInvoke ("HideChar");
 		Invoke ("HideChar", 5.5f);
 	}
 }
