@@ -168,14 +168,15 @@ public class HeroTests
 		using Game game = new Game(data =>
 		{
 			Seed.Account(data, 3);
-			Seed.Profile(data, "Money", 1000, "Exp", 150);
+			Seed.Profile(data, "Money", 1000, "Exp", 100);
 		});
 		game.Run("wait 9", "tap LobbyController.ShowPowerupPopup", "tap PowerUpBTInfo.ClickButton@ecu");
 		PowerUpController power = PowerUpController.Instance;
 		Assert.Equal("Hero exp +0% after every run.", power.detailLB.text);
 		Assert.False(power.buyBT.gameObject.activeSelf || power.inviteBT.gameObject.activeSelf);
 
-		// A new player holds no boost: the first upgrade costs the base cost, the next cost x held; player level 2 is the cap.
+		// A new player holds no boost: the first upgrade costs the base cost, the next cost x held; player level 2 (exp 100 ends
+		// level 1's band) is the cap.
 		Assert.Equal("100", power.upgradeCostLB.text);
 		game.Run("tap PowerUpController.Buy");
 		Assert.Equal(900, Game.Player.Money);

@@ -24,7 +24,7 @@ namespace NorriLix
 			for(int i=0;i<expDataList.Count;i++)
 			{
 				cntExp += expDataList[i].Exp;
-				if(exp <= cntExp)
+				if(exp < cntExp)
 				{
 					if(i-1 < 0) {
 						return expDataList[0];
