@@ -51,7 +51,7 @@ public class RequiteInfoScript : MonoBehaviour
 				cntTimeSpr.gameObject.SetActive(false);
 		}
 
-		void FixedUpdate ()
+		void Update ()
 		{
 				if(isNeedCntTime)
 				{

@@ -88,6 +88,10 @@ public class ShopTests
 		Assert.InRange(slot.span, TimeSpan.FromMinutes(179), TimeSpan.FromMinutes(180));
 		Assert.StartsWith("02:59:", slot.cntTimeLB.text);
 		Assert.False(RequiteController.Instance.requiteNotiSpr.gameObject.activeSelf);
+		// The countdown keeps to the clock: six seconds take six off.
+		TimeSpan before = slot.span;
+		game.Run("wait 6.1");
+		Assert.Equal(before - TimeSpan.FromSeconds(6), slot.span);
 	}
 
 	[Fact]
