@@ -661,7 +661,7 @@ public class CloudControl : MonoBehaviour
             player = NorriLix.Local.GetProfile(typeof(PlayerProfile)) as PlayerProfile;
         }
 
-        if (actionID == Cloud.CloudAction.GETTOPFRIEND && player.FriendCount < 30)
+        if (actionID == Cloud.CloudAction.GETTOPFRIEND && parseScoreList != null && player.FriendCount < 30)
         {
             int _fCount = player.FriendCount;
 
