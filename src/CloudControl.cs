@@ -140,7 +140,7 @@ public class CloudControl : MonoBehaviour
             nextSessionTimeSpan -= new System.TimeSpan(0, 0, (int) nextSessionTime);
             nextSessionTime -= (int) nextSessionTime;
 
-            if (nextSessionTimeSpan == System.TimeSpan.Zero)
+            if (nextSessionTimeSpan <= System.TimeSpan.Zero)
             {
                 nextSessionTimeSpan = new System.TimeSpan(7, 0, 0, 0);
                 currentSession++;
@@ -1032,7 +1032,7 @@ public class CloudControl : MonoBehaviour
                 _endDay = _endDay.ToLocalTime();
                 _endDay = new System.DateTime(_endDay.Year, _endDay.Month, _endDay.Day);
 
-                if (_startDay <= dateTime.ToLocalTime() && dateTime.ToLocalTime() <= _endDay)
+                if (_startDay <= dateTime.ToLocalTime() && dateTime.ToLocalTime().Date <= _endDay)
                 {
                     RequiteData _requite;
                     _requite = new RequiteData();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using NorriLix;
 using Parse;
@@ -35,24 +36,33 @@ public class TitleTests
 		int session = (int)typeof(CloudControl).GetField("currentSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cloud);
 		DateTime nextWeek = new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc).AddDays(7 * (session + 1));
 		Assert.InRange((now + cloud.NextSessionTimeSpan - nextWeek).TotalSeconds, -60, 60);
+
+		// The week's end, which no short run reaches: the time left, with the server's part of a second, runs out.
+		typeof(CloudControl).GetField("nextSessionTimeSpan", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cloud, TimeSpan.FromSeconds(1.5));
+		game.Run("wait 2");
+		Assert.Equal(session + 1, (int)typeof(CloudControl).GetField("currentSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cloud));
+		Assert.InRange(cloud.NextSessionTimeSpan, TimeSpan.FromDays(7) - TimeSpan.FromSeconds(2), TimeSpan.FromDays(7));
 	}
 
 	[Fact]
 	public void OnlyOffersCurrentOnTheServerDateAndActiveNewsAreKept()
 	{
-		string Day(int days) => "{\"__type\":\"Date\",\"iso\":\"" + DateTime.UtcNow.AddDays(days).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") + "\"}";
+		string Iso(DateTime utc) => "{\"__type\":\"Date\",\"iso\":\"" + utc.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") + "\"}";
+		string Day(int days) => Iso(DateTime.UtcNow.AddDays(days));
 		string file = "{\"__type\":\"File\",\"name\":\"art.png\",\"url\":\"art.png\"}";
 		using Game game = new Game(data =>
 		{
 			File.WriteAllText(Path.Combine(data, "art.png"), string.Empty);
 			File.WriteAllText(Path.Combine(data, "parse.json"), "{\"Requite\":["
 				+ "{\"quiteId\":\"now\",\"url\":\"\",\"Start\":" + Day(-1) + ",\"End\":" + Day(3) + ",\"Image\":" + file + ",\"Banner\":" + file + ",\"Icon\":" + file + "},"
+				+ "{\"quiteId\":\"last\",\"url\":\"\",\"Start\":" + Day(-2) + ",\"End\":" + Iso(DateTime.Today.ToUniversalTime()) + ",\"Image\":" + file + ",\"Banner\":" + file + ",\"Icon\":" + file + "},"
 				+ "{\"quiteId\":\"gone\",\"url\":\"\",\"Start\":" + Day(-9) + ",\"End\":" + Day(-5) + ",\"Image\":" + file + ",\"Banner\":" + file + ",\"Icon\":" + file + "}],"
 				+ "\"News\":[{\"active\":true,\"image\":" + file + "},{\"active\":false,\"image\":" + file + "}]}");
 		});
 		game.Run("wait 8");
 
-		Assert.Equal("now", Assert.Single(CloudControl.Instance.requiteList).id);
+		// An offer ending today is kept all day.
+		Assert.Equal(new[] { "now", "last" }, CloudControl.Instance.requiteList.Select(r => r.id));
 		Assert.Contains("ParseGetNewsFinish!: 1", game.Log);
 	}
 
