@@ -188,6 +188,7 @@ public class LobbyController : MonoBehaviour
 			mailControl.SetupData(data,mailboxScrollView);
 			uiMailList.Add(mailControl);
 		}
+		mailboxGrid.repositionNow = true;
 	}
 
 	public void OpenMailBox()

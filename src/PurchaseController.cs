@@ -111,9 +111,9 @@ public class PurchaseController : MonoBehaviour
 		}
 		purchaseJewelGrid.repositionNow = true;
 		purchaseMoneyGrid.repositionNow = true;
-		// Pages hold 3 items: 7 items give 7/3+1 = 3 pages.
-		maxMoneyPage = moneyIAPList.Count/3+1;
-		maxJewelPage = jewelIAPList.Count/3+1;
+		// Pages hold 3 items: 7 items give 6/3+1 = 3 pages, 6 give 2.
+		maxMoneyPage = (moneyIAPList.Count-1)/3+1;
+		maxJewelPage = (jewelIAPList.Count-1)/3+1;
 		moneyCenterOnChild.onCenter += OnCenterFinish;
 		jewelCenterOnChild.onCenter += OnCenterFinish;
 		purchasePanel.transform.localPosition = Vector2.up * 10000f;

@@ -250,15 +250,16 @@ public class ShowSelectedHero : MonoBehaviour
 
 		public void PrevHero()
 		{
-		    // Wraps from the first hero to the last. With three heroes, index 0 becomes 2.
-		    index--;
-				if (index < 0)
-				{
-						index = player.SelectedHeroList.Count-1;
-				}
-
+				// Like NextHero, this works only while idle. Wraps from the first hero to the last.
+				// With three heroes, index 0 becomes 2.
 				if(moveStep == 0)
 				{
+						index--;
+						if (index < 0)
+						{
+								index = player.SelectedHeroList.Count-1;
+						}
+
 						isMovingBackwardHero = true;
 						cntTime = timeToChange;
 				}
