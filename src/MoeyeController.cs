@@ -171,6 +171,7 @@ public class MoeyeController : EnemyController
 
         case State.DOWN:
             down.SetActive (true);
+            downAnim.ResetToBeginning ();
             break;
         
         case State.MOVE:
@@ -179,6 +180,7 @@ public class MoeyeController : EnemyController
 
         case State.UP:
             up.SetActive (true);
+            upAnim.ResetToBeginning ();
             break;
         }
         currentState = state;

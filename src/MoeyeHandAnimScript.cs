@@ -98,6 +98,7 @@ public class MoeyeHandAnimScript : MonoBehaviour
     {
         gameObject.SetActive(true);
         handAnim.enabled = true;
+        handAnim.ResetToBeginning();
         isCall = true;
     }
 

@@ -36,8 +36,13 @@ public class MoeyeTests
 		Assert.All(thrown.Zip(stones.positionObjList), p => Assert.True(p.First.transform.position == p.Second.transform.position));
 		Assert.False(stones.leftOpenStone.gameObject.activeSelf || stones.leftCloseStone.gameObject.activeSelf);
 
-		// A second sweep takes the hero out; the prototype has no run to end.
-		game.Run("key H", "wait 4");
+		// A second sweep plays as the first: the boss bends down before the hands come, each hand comes down three
+		// times, and the boss rises before it idles. It takes the hero out; the prototype has no run to end.
+		Assert.DoesNotContain("Finish", game.Run("key H", "wait 2.2"));
+		Assert.Contains("Finish", game.Run("wait 0.15"));
+		Assert.True(boss.up.activeSelf);
+		game.Run("wait 1.65");
+		Assert.True(boss.idle.activeSelf);
 		Assert.Equal(0, PlayerController.Instance.hp);
 		Assert.DoesNotContain("Exception", game.Log);
 	}
