@@ -147,7 +147,7 @@ public class MoeyeSpawnController : MonoBehaviour
         }
         else
         {
-            bullet = NGUITools.AddChild(gameObject, itemBulletPF).GetComponent<ItemDropScript>();
+            bullet = NGUITools.AddChild(itemPanel, itemBulletPF).GetComponent<ItemDropScript>();
         }
         activeBulletList.Add(bullet);
         // The bullet keeps its own z and takes x and y from pos.

@@ -165,7 +165,7 @@ public class MoeyeStoneController : MonoBehaviour
         moeyeStone.transform.parent = parentObj.transform;
         moeyeStone.transform.localPosition = Vector3.zero;
         cntStoneBack++;
-        if (cntStoneBack == moeyeStoneList.Count - 1)
+        if (cntStoneBack == moeyeStoneList.Count)
         {
             Debug.Log ("Finish");
         }
