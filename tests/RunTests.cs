@@ -115,7 +115,7 @@ public class RunTests
 		game.Run("hold DownArrow", "wait 0.5", "release DownArrow", "hold Space");
 		Assert.True(RunUntil(game, () => boss.currentWeakColor != EnemyColor.red, 5));
 		int hits = ScoreController.Instance.cntRedBullet;
-		Assert.InRange(hits, 5, 20); // of its 20 rounds
+		Assert.InRange(hits, 5, 20 - int.Parse(top.bulletCntLB.text.Substring(1))); // no more than the rounds fired
 		Assert.Equal(100 - 4 * hits, boss.hp);
 		Assert.Equal(100 * hits, ScoreController.Instance.redBulletScore);
 
