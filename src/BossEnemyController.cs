@@ -208,7 +208,7 @@ public class BossEnemyController : MonoBehaviour {
 				weakColorCntTime += Time.deltaTime;
 				// The bar drains from 1 to 0 over weakColorChangTime seconds. With 5 s, the bar
 				// reads 0.6 after 2 s.
-				weakColorProgressBar.value = 1 - (weakColorCntTime / (weakColorChangTime*1f));
+				weakColorProgressBar.value = 1 - (weakColorCntTime / weakColorChangTime);
 				if (weakColorCntTime >= weakColorChangTime) {
 					if (wayToRandomWeak == WayToRandomWeak.RANDOM) {
 						RandomWeak();

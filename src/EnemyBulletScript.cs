@@ -61,7 +61,7 @@ public class EnemyBulletScript : MonoBehaviour
 			else if (this.direction == Direction.UP)
 			{
 				transform.localPosition += Vector3.up * this.speed;
-				if (transform.localPosition.y > NGUITools.screenSize.y * 1f)
+				if (transform.localPosition.y > NGUITools.screenSize.y)
 				{
 					ResetFire();
 				}

@@ -67,7 +67,7 @@ public class EnemyController : MonoBehaviour {
 	virtual protected void Start(){
 		hp = maxHp;
 		if(movement == null){
-			movement = gameObject.GetComponent<MovementTypeAI>() as MovementTypeAI;
+			movement = gameObject.GetComponent<MovementTypeAI>();
 		}		
 	}
 	
@@ -191,19 +191,19 @@ public class EnemyController : MonoBehaviour {
 	/// </summary>
 	public void ActiveEnemy(PathInfoScript _pathInfo, string _movementType, EnemyData _data){
 		data = _data;
-		maxHp = (int)data.HP;						
+		maxHp = data.HP;						
 		bumpDmg = data.Bump;					
 		damage = data.ATK2;
 		speed = data.Move*0.55f;
-		score = (int)data.Score;					
-		playerExp = (int)data.ExpPlayer;					
-		characterExp = (int)data.ExpCharacter;	
+		score = data.Score;					
+		playerExp = data.ExpPlayer;					
+		characterExp = data.ExpCharacter;	
 		minAtkDelay = data.MinDelay2;
 		maxAtkDelay = data.MaxDelay2;				
 		
 		pathInfo = _pathInfo;		
 		if(movement == null){
-			movement = gameObject.GetComponent<MovementTypeAI>() as MovementTypeAI;
+			movement = gameObject.GetComponent<MovementTypeAI>();
 		}	
 		movement.SetMovementType(_movementType);		
 		transform.position = _pathInfo.spawnPoint.transform.position;	
@@ -365,8 +365,8 @@ public class EnemyController : MonoBehaviour {
 		// The player takes bumpDmg on every contact, even while the enemy is stunned. Only the
 		// knock-back is skipped then.
 		if(other.tag == ("Player")){						
-			PlayerController.Instance.OnDamage(bumpDmg, gameObject as GameObject);			
-			HitPlayer(other.gameObject as GameObject);	
+			PlayerController.Instance.OnDamage(bumpDmg, gameObject);			
+			HitPlayer(other.gameObject);	
 		}
 	}
 	//-------------- Detect Player
@@ -459,7 +459,7 @@ public class EnemyController : MonoBehaviour {
 	}
 	
 	public bool CheckOnScreen(){
-		Vector2 pos = (Vector2)UICamera.currentCamera.WorldToViewportPoint(transform.position);
+		Vector2 pos = UICamera.currentCamera.WorldToViewportPoint(transform.position);
 		
 		// Viewport bounds are exclusive, so an enemy exactly on an edge counts as off screen.
 		if(pos.x >= 1 || pos.x <= 0 || pos.y >= 1 || pos.y <= 0){

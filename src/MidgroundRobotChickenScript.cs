@@ -28,7 +28,7 @@ public class MidgroundRobotChickenScript : MonoBehaviour
 			}
 		} else {
 			gameObject.transform.localPosition += Vector3.right * speed;
-			if (gameObject.transform.localPosition.x >= Screen.width * 1) {
+			if (gameObject.transform.localPosition.x >= Screen.width) {
 				ScreenRobotChickenController.Instance.ResetMg (gameObject);
 			}
 		}

@@ -47,8 +47,8 @@ public class MiniCowAnimationScript : MonoBehaviour
 	public void Active()
 	{
 		gameObject.SetActive(true);
-		currentState = global::EnemyState.DIE;
-		ChangeAnimation(global::EnemyState.IDLE);
+		currentState = EnemyState.DIE;
+		ChangeAnimation(EnemyState.IDLE);
 	}
 
 	public void ChangeAnimation(EnemyState state)
