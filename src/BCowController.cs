@@ -125,12 +125,12 @@ public class BCowController : BossEnemyController
 
 	private void StartRainCow()
 	{
-		float distance = 3f;
+		float duration = 3f;
 		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
 		// The tilt and the drop share the same 3 seconds. The state goes back to IDLE straight
 		// away, before the cow drops.
-		TweenRotation.Begin(this.gameObject, distance, Quaternion.Euler(0, 0, -1f));
-		Invoke("CowDrop", distance);
+		TweenRotation.Begin(this.gameObject, duration, Quaternion.Euler(0, 0, -1f));
+		Invoke("CowDrop", duration);
 		
 		BackToIdle();
 	}

@@ -13,7 +13,7 @@ public class EnemyAssistSpawnItemController : MonoBehaviour
 	private Vector2 pos;
 	
 	private static EnemyAssistSpawnItemController instance;
-	private List<CandyDropScript> cadyDropList = new List<CandyDropScript>();
+	private List<CandyDropScript> candyDropList = new List<CandyDropScript>();
 	private List<CandyDropScript> activeCandyDropList = new List<CandyDropScript>();
 	void Start()
 	{
@@ -22,7 +22,7 @@ public class EnemyAssistSpawnItemController : MonoBehaviour
 		for(var i=0; i<10; i++){
 			var obj = NGUITools.AddChild(gameObject, candyItemPF).GetComponent<CandyDropScript>();
 			obj.transform.localPosition = Vector2.up*10000;
-			cadyDropList.Add(obj);
+			candyDropList.Add(obj);
 		}
 		// The prefab field is replaced by its spawned instance. Only one energy item exists, so a
 		// new drop reuses and moves it.
@@ -64,9 +64,9 @@ public class EnemyAssistSpawnItemController : MonoBehaviour
 	private CandyDropScript GetCandy(){
 		CandyDropScript itemObj = null;
 		
-		if(cadyDropList.Count > 0){
-			itemObj = cadyDropList[0];
-			cadyDropList.RemoveAt(0);
+		if(candyDropList.Count > 0){
+			itemObj = candyDropList[0];
+			candyDropList.RemoveAt(0);
 		}else{
 			itemObj = NGUITools.AddChild(gameObject, candyItemPF).GetComponent<CandyDropScript>();
 		}		
@@ -87,7 +87,7 @@ public class EnemyAssistSpawnItemController : MonoBehaviour
 	public void ResetCandy(CandyDropScript _candy){
 		if(activeCandyDropList.Contains(_candy)){
 			activeCandyDropList.Remove(_candy);
-			cadyDropList.Add(_candy);
+			candyDropList.Add(_candy);
 			_candy.gameObject.SetActive(false);
 		}else{
 			Debug.Log ("Beware Item not in active");

@@ -5,7 +5,7 @@ public class MiniChickController : EnemyController
 	/// <summary>
 	/// Given the chick so the owner can return it to its pool.
 	/// </summary>
-	public delegate void OnResetEnemyHandler (MiniChickController callback);
+	public delegate void OnResetEnemyHandler (MiniChickController enemy);
 
 	public OnResetEnemyHandler resetEnemyCallback;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MiniCowController : EnemyController
 {
-	public delegate void OnResetEnemyHandler(MiniCowController callback);
+	public delegate void OnResetEnemyHandler(MiniCowController enemy);
 	public OnResetEnemyHandler resetEnemyCallback;
 
 	public MiniCowAnimationControl anim;

@@ -28,7 +28,7 @@ public class ScreenRobotChickenController : MonoBehaviour
 	public GameObject birdMgSpawnObj;
 	private Vector3 birdMgSpawnPos;
 
-	GameObject lastMGOBj;
+	GameObject lastMgObj;
 
 	float normalBGSpeed;
 	public float bgSpeed = 0.5f;
@@ -101,15 +101,15 @@ public class ScreenRobotChickenController : MonoBehaviour
 		int r = Random.Range (0, mgList.Count);
 		GameObject mgObj = mgList [r];
 
-		if (lastMGOBj != null) {
+		if (lastMgObj != null) {
 			// The pick is rerolled until its name differs from the last one, which needs mgList to
 			// hold another differently named object.
-			while (mgObj.name == lastMGOBj.name) {
+			while (mgObj.name == lastMgObj.name) {
 				r = Random.Range (0, mgList.Count);
 				mgObj = mgList [r];
 			}
 		}
-		lastMGOBj = mgObj;
+		lastMgObj = mgObj;
 
 		mgList.Remove (mgObj);
 		activeMgList.Add (mgObj);
