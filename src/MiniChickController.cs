@@ -74,9 +74,7 @@ public class MiniChickController : EnemyController
 
 		// The int Random.Range excludes 4, so this gives 1 to 3, one value per colour, each
 		// equally likely.
-		int randomNumber = Random.Range (1, 4);
-
-		switch (randomNumber) {
+		switch (Random.Range (1, 4)) {
 		case 1:
 			currentColor = EnemyColor.red;
 			break;

@@ -75,8 +75,7 @@ public class MiniCowController : EnemyController
 
 
 		// The int overload excludes the max, so this gives 1 to 3. Minions are never white.
-		int _rand = Random.Range(1, 4);
-		switch (_rand)
+		switch (Random.Range(1, 4))
 		{
 			case 1:
 				currentColor = EnemyColor.red;

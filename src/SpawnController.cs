@@ -107,26 +107,25 @@ public class SpawnController : MonoBehaviour {
 		// from 1 up to the largest number. Every Id needs an integer there, and every number from
 		// 1 to the largest must occur. For example, Ids x_2, y_1, z_2 give the order y_1, x_2,
 		// z_2.
-		Dictionary<int, List<NorriLix.EnemyData>> tempDict = new Dictionary<int, List<NorriLix.EnemyData>>();
+		Dictionary<int, List<NorriLix.EnemyData>> dataByGroup = new Dictionary<int, List<NorriLix.EnemyData>>();
 		int maxNum = 0;
-		foreach(var temp in enemyConfig.enemyDataList){
-			string[] id = temp.Id.Split('_');
-			int index = int.Parse(id[1]);
-			if(!tempDict.ContainsKey(index))
+		foreach(var enemyData in enemyConfig.enemyDataList){
+			int index = int.Parse(enemyData.Id.Split('_')[1]);
+			if(!dataByGroup.ContainsKey(index))
 			{
-				tempDict.Add(index, new List<NorriLix.EnemyData>());
+				dataByGroup.Add(index, new List<NorriLix.EnemyData>());
 			}
 			if(maxNum < index)
 			{
 				maxNum = index;
 			}
-			tempDict[index].Add(temp);
-			Debug.Log(temp.Name + "/" + index);
+			dataByGroup[index].Add(enemyData);
+			Debug.Log(enemyData.Name + "/" + index);
 		}
 		// Only groups 1..maxNum are copied. Within a group, config order is kept.
 		for(int i=1;i<=maxNum;i++)
 		{
-			enemyDataList.AddRange(tempDict[i]);
+			enemyDataList.AddRange(dataByGroup[i]);
 		}
 
 
@@ -195,9 +194,8 @@ public class SpawnController : MonoBehaviour {
 			if (val <= data.chance * 0.01f) {
 				var itemDrop = GetItem ();
 				activeBulletList.Add (itemDrop);
-				float posx = pos.x;
 				float posy = Random.Range (pos.y - 0.2f, pos.y + 0.2f);
-				itemDrop.mainGroup.transform.position = new Vector3 (posx, posy, itemDrop.transform.position.z);
+				itemDrop.mainGroup.transform.position = new Vector3 (pos.x, posy, itemDrop.transform.position.z);
 				// The extra item uses the other bounce trigger so it doesn't move in step with the
 				// bullet.
 				animatorTrigger = GetBounceAnimator (animatorTrigger);
@@ -238,9 +236,9 @@ public class SpawnController : MonoBehaviour {
 	/// An empty argument picks either trigger at 50/50. Any other value returns the opposite one,
 	/// and anything not "Bounce2" yields "Bounce2".
 	/// </summary>
-	public string GetBounceAnimator(string _exceptRan = "")
+	public string GetBounceAnimator(string _exceptTrigger = "")
 	{
-		if (_exceptRan == string.Empty) {
+		if (_exceptTrigger == string.Empty) {
 			int ran = UnityEngine.Random.Range (0, 2);
 			if (ran == 0) {
 				return "Bounce";
@@ -248,7 +246,7 @@ public class SpawnController : MonoBehaviour {
 				return "Bounce2";
 			}
 		} else {
-			if(_exceptRan == "Bounce2"){
+			if(_exceptTrigger == "Bounce2"){
 				return "Bounce";
 			}else{
 				return "Bounce2";
@@ -308,8 +306,7 @@ public class SpawnController : MonoBehaviour {
 		{
 			return string.Empty;
 		}
-		var random = UnityEngine.Random.Range(0, settingConfig.MoveIDList.Count);
-		return settingConfig.MoveIDList[random];
+		return settingConfig.MoveIDList[UnityEngine.Random.Range(0, settingConfig.MoveIDList.Count)];
 	}
 
 	private void CheckEnemyPeriod()
