@@ -185,7 +185,7 @@ public class BChickController : BossEnemyController {
 			ScoreController.Instance.CountColor(_color);
 			
 			OnDamage(_damage*2);
-			ParticleController.Instance.ShowRightBullutColor(_color, headPos);
+			ParticleController.Instance.ShowRightBulletColor(_color, headPos);
 			ParticleController.Instance.ShowParticle(ParticleType.RightBullet, gameObject);
 		}				
 		else if(GamePlayController.Instance.CurrentBossData.NoBulletColor==1 && _color == EnemyColor.NONE)

@@ -299,7 +299,7 @@ public class BCowController : BossEnemyController
 			ScoreController.Instance.CountColor(_color);
 			ScoreController.Instance.AddBulletScore(BulletScoreManager.GetScoreByStage(GamePlayController.Instance.stageShow, _color), transform.position, _color);
 			this.OnDamage(_damage * 2, false);
-			ParticleController.Instance.ShowRightBullutColor(_color, headPos);
+			ParticleController.Instance.ShowRightBulletColor(_color, headPos);
 			ParticleController.Instance.ShowParticle(ParticleType.RightBullet, gameObject);
 		}
 		else

@@ -71,7 +71,7 @@ public class BPrisonController : BossEnemyController
 		                                        , currentWeakColor);
 		ScoreController.Instance.CountColor(currentWeakColor);
 		OnDamage(_damage);
-		ParticleController.Instance.ShowRightBullutColor(currentWeakColor, headPos);
+		ParticleController.Instance.ShowRightBulletColor(currentWeakColor, headPos);
 		ParticleController.Instance.ShowParticle(ParticleType.RightBullet, this.gameObject);
 	}
 

@@ -355,7 +355,7 @@ public class BSheepController : BossEnemyController
 			ScoreController.Instance.CountColor(_color);
 			ScoreController.Instance.AddBulletScore(BulletScoreManager.GetScoreByStage(GamePlayController.Instance.stageShow, _color) 
 			                                        , transform.position, _color);
-			ParticleController.Instance.ShowRightBullutColor(_color, headPos);
+			ParticleController.Instance.ShowRightBulletColor(_color, headPos);
 			ParticleController.Instance.ShowParticle(ParticleType.RightBullet, this.gameObject);
 			OnDamage(_damage * 2);
 		}

@@ -226,7 +226,7 @@ public class BonusStageController : MonoBehaviour
         CreateBonusStage();
     }
 
-    public void InActvieBonusInGame()
+    public void InActiveBonusInGame()
     {
         CancelInvokeBonusInGame();
         if(activeInGameBonusGroupList.Count > 0)

@@ -409,7 +409,7 @@ public class BossEnemyController : MonoBehaviour {
 		isRandomWeakColor = false;
 		weakColorProgressBar.value = 1;
 		
-		BonusStageController.Instance.InActvieBonusInGame();
+		BonusStageController.Instance.InActiveBonusInGame();
 		PlayerController.Instance.StartBonusStage();
 		FireController.Instance.ResetBullet();
 		

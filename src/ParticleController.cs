@@ -64,7 +64,7 @@ public class ParticleController : MonoBehaviour {
 		jokParticleList.Clear();
 	}
 
-	public void ShowRightBullutColor (EnemyColor _color, GameObject _head) {
+	public void ShowRightBulletColor (EnemyColor _color, GameObject _head) {
 		Place(_head);
 	}
 
