@@ -54,8 +54,7 @@ public class BonusGroupManager : MonoBehaviour {
 	private void SetupItemsList(){
 		if(itemsList.Count > 0)
 			return;
-		ItemBonusStageScript[] tgs = gameObject.GetComponentsInChildren<ItemBonusStageScript>();
-		foreach (ItemBonusStageScript item in tgs) {
+		foreach (ItemBonusStageScript item in gameObject.GetComponentsInChildren<ItemBonusStageScript>()) {
 			itemsList.Add(item);
 		}
 	}

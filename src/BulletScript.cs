@@ -120,15 +120,13 @@ public class BulletScript : MonoBehaviour
         else if (other.tag == "Boss")
         {
             FireController.Instance.ResetFire(this);
-            BossEnemyController eBoss = other.GetComponent<BossEnemyController>();
-            eBoss.OnDamageBoss(_bulletColor, damage);
+            other.GetComponent<BossEnemyController>().OnDamageBoss(_bulletColor, damage);
         }
         else if(other.tag == "EnemyAssist")
         {
             Debug.Log("Bullet: " + other.tag);
             FireController.Instance.ResetFire(this);
-            EnemyAssistScript eAss = other.GetComponent<EnemyAssistScript>();
-            eAss.OnDamage(damage);
+            other.GetComponent<EnemyAssistScript>().OnDamage(damage);
         }
     }
 

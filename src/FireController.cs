@@ -58,8 +58,7 @@ public class FireController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		DisabledFire();
-		var bulletArr = bulletPanel.GetComponentsInChildren<BulletScript>();
-		bulletList = new List<BulletScript>(bulletArr);
+		bulletList = new List<BulletScript>(bulletPanel.GetComponentsInChildren<BulletScript>());
 		foreach(var bullet in bulletList){
 			bullet.gameObject.SetActive(false);
 		}

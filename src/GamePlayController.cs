@@ -108,8 +108,8 @@ public class GamePlayController : MonoBehaviour
 		// heroIndex is 0 here. InvokeStartGame then advances it so that SetNextCharacter brings in
 		// the second selected hero.
 		PlayerController.Instance.SetCurrentPlayer(heroDataList[heroIndex]);
-		HeroData heroData2 = heroConfig.GetHeroDataByID(heroDataList[heroIndex].Id);
-		SkillController.Instance.SetupSkill(skillConfig.GetSkillDataByID(heroData2.skillID), heroData2.SkillP);
+		HeroData heroData = heroConfig.GetHeroDataByID(heroDataList[heroIndex].Id);
+		SkillController.Instance.SetupSkill(skillConfig.GetSkillDataByID(heroData.skillID), heroData.SkillP);
 		// Only the first stage of the session plays the prison animation before the bullets and HP
 		// bar appear.
 		isAnimationPrisonAtStartGame = true;

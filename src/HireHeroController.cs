@@ -90,15 +90,15 @@ public class HireHeroController : MonoBehaviour
 		transform.localPosition = Vector2.up * 10000f;
 	}
 
-	public void HireHero (HireHeroInfoScript _hireHeroData)
+	public void HireHero (HireHeroInfoScript _hireHeroInfo)
 	{
 		// Without enough gems the purchase screen opens and the hire screen stays up.
-		if(player.Jewel >= _hireHeroData.price)
+		if(player.Jewel >= _hireHeroInfo.price)
 		{
-			player.Jewel -= _hireHeroData.price;
+			player.Jewel -= _hireHeroInfo.price;
 			Cloud.SaveProfile();
 			Close();
-			GamePlayController.Instance.SetHireCharacter(_hireHeroData.heroData, _hireHeroData.heroProfileData);
+			GamePlayController.Instance.SetHireCharacter(_hireHeroInfo.heroData, _hireHeroInfo.heroProfileData);
 		}
 		else
 		{
@@ -107,9 +107,9 @@ public class HireHeroController : MonoBehaviour
 
 	}
 
-	public void InviteFriend (HireHeroInfoScript _hireHeroData)
+	public void InviteFriend (HireHeroInfoScript _hireHeroInfo)
 	{
-		hireHeroInfo = _hireHeroData;
+		hireHeroInfo = _hireHeroInfo;
 		LoadingScript.Instance.Show();
 		NorriLix.Social.Invite(InviteSuccess);
 	}

@@ -24,10 +24,10 @@ public class ItemDropFXController : MonoBehaviour {
     /// </summary>
     void Start() {
         for (int i = 0; i < 10; i++) {
-            ActiveSpriteItemFxScript tempActiveSpriteItemFxScript = NGUITools.AddChild(gameObject, itemFxPF).GetComponent<ActiveSpriteItemFxScript>();
-            tempActiveSpriteItemFxScript.transform.localPosition = Vector2.up*10000;
+            ActiveSpriteItemFxScript itemFx = NGUITools.AddChild(gameObject, itemFxPF).GetComponent<ActiveSpriteItemFxScript>();
+            itemFx.transform.localPosition = Vector2.up*10000;
 
-            itemFxList.Add(tempActiveSpriteItemFxScript);
+            itemFxList.Add(itemFx);
         }
     }
 
@@ -36,12 +36,12 @@ public class ItemDropFXController : MonoBehaviour {
     /// effect even if it is still playing.
     /// </summary>
     public void ActiveItem(Vector2 pos, ItemType itemType) {
-        ActiveSpriteItemFxScript temp = itemFxList[0];
+        ActiveSpriteItemFxScript itemFx = itemFxList[0];
 
-        itemFxList.Remove(temp);
-        itemFxList.Add(temp);
+        itemFxList.Remove(itemFx);
+        itemFxList.Add(itemFx);
 
-        temp.Active(pos, itemType);
+        itemFx.Active(pos, itemType);
 
     }
 }

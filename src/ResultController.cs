@@ -244,11 +244,11 @@ public class ResultController : MonoBehaviour
 			_lastC3Exp = ScoreController.Instance.SelectedHeroProfileList[2].Exp;
 		}
 		// StartCoroutine runs this method synchronously up to its first yield, so UpdateExp and
-		// AddMaterailItem have already run whenever isAnimation2 is true. The phase-2 skip can
+		// AddMaterialItem have already run whenever isAnimation2 is true. The phase-2 skip can
 		// therefore just display the final profile values.
 		ScoreController.Instance.UpdateExp();
-		//MaterailItem
-		ScoreController.Instance.AddMaterailItem();
+		//MaterialItem
+		ScoreController.Instance.AddMaterialItem();
 
 		char1Spr.alpha = 1;
 		char1Spr.spriteName = player.SelectedHeroList[0];
@@ -555,12 +555,11 @@ public class ResultController : MonoBehaviour
 		{
 			foreach(string id in ScoreController.Instance.materailIDList)
 			{
-				GameObject _obj = NGUITools.AddChild(matGrid.gameObject, matPF);
-				UISprite _lb = _obj.GetComponent<UISprite>();
-				_lb.spriteName = id;
+				UISprite _matSpr = NGUITools.AddChild(matGrid.gameObject, matPF).GetComponent<UISprite>();
+				_matSpr.spriteName = id;
 				// Spawned icons are kept so a skip creates only the ones still missing instead of
 				// duplicating them.
-				matSprList.Add(_lb);
+				matSprList.Add(_matSpr);
 				matGrid.repositionNow = true;
 				yield return new WaitForSeconds(0.25f);
 			}
@@ -668,10 +667,9 @@ public class ResultController : MonoBehaviour
 					// not added twice.
 					for(int i = matSprList.Count; i < ScoreController.Instance.materailIDList.Count; i++)
 					{
-						GameObject _obj = NGUITools.AddChild(matGrid.gameObject, matPF);
-						UISprite _lb = _obj.GetComponent<UISprite>();
-						_lb.spriteName = ScoreController.Instance.materailIDList[i];
-						matSprList.Add(_lb);
+						UISprite _matSpr = NGUITools.AddChild(matGrid.gameObject, matPF).GetComponent<UISprite>();
+						_matSpr.spriteName = ScoreController.Instance.materailIDList[i];
+						matSprList.Add(_matSpr);
 					}
 					matGrid.repositionNow = true;
 				}

@@ -15,8 +15,8 @@ public class ScoreController : MonoBehaviour{
 	private ExpConfig expCF;
 	private List<ScoreUpScript> scoreUpList = new List<ScoreUpScript>();
 
-	public List<string> materailIDList = new List<string>();//keep material to AddMaterailItem
-	private Dictionary<int, List<MaterialData>> levelToMaterailList = new Dictionary<int, List<MaterialData>>();
+	public List<string> materailIDList = new List<string>();//keep material to AddMaterialItem
+	private Dictionary<int, List<MaterialData>> levelToMaterialList = new Dictionary<int, List<MaterialData>>();
 	private Dictionary<string, InventoryItemData> idToInventoryMatDic = new Dictionary<string, InventoryItemData>();
 
 	public GameObject scoreUpPF;
@@ -95,8 +95,7 @@ public class ScoreController : MonoBehaviour{
 		// Builds 11 score popups (0 through 10 inclusive) and parks them at y = 100000 so they
 		// stay out of view until first used.
 		for(int i=0;i<=10;i++){
-			var obj = NGUITools.AddChild(this.scoreUpPanelObj, this.scoreUpPF);
-			var scScoreUp = obj.GetComponent<ScoreUpScript>();
+			var scScoreUp = NGUITools.AddChild(this.scoreUpPanelObj, this.scoreUpPF).GetComponent<ScoreUpScript>();
 			scScoreUp.transform.localPosition = Vector3.up * 100000;
 			this.scoreUpList.Add(scScoreUp);
 		}
@@ -109,10 +108,10 @@ public class ScoreController : MonoBehaviour{
 		// RandomMaterial reads levels 1, 2 and 3 directly, so the config needs each level whose
 		// chance is above zero.
 		foreach (var item in this.materialConfig.MaterialDataList) {
-			if (!this.levelToMaterailList.ContainsKey (item.Level)) {
-				this.levelToMaterailList.Add (item.Level, new List<MaterialData> ());
+			if (!this.levelToMaterialList.ContainsKey (item.Level)) {
+				this.levelToMaterialList.Add (item.Level, new List<MaterialData> ());
 			}
-			this.levelToMaterailList [item.Level].Add (item);
+			this.levelToMaterialList [item.Level].Add (item);
 		}
 		
 	}
@@ -214,21 +213,21 @@ public class ScoreController : MonoBehaviour{
 		if (_chanceMatLv1 > 0) {
 			r = Random.value;
 			if (r < _chanceMatLv1 * 0.01f) {	
-				materailIDList.Add (this.levelToMaterailList [1] [Random.Range (0, this.levelToMaterailList [1].Count)].Id);
+				materailIDList.Add (this.levelToMaterialList [1] [Random.Range (0, this.levelToMaterialList [1].Count)].Id);
 			}
 		}
 		
 		if (_chanceMatLv2 > 0) {
 			r = Random.value;
 			if (r < _chanceMatLv2 * 0.01f) {
-				materailIDList.Add (this.levelToMaterailList [2] [Random.Range (0, this.levelToMaterailList [2].Count)].Id);
+				materailIDList.Add (this.levelToMaterialList [2] [Random.Range (0, this.levelToMaterialList [2].Count)].Id);
 			}
 		}
 		
 		if (_chanceMatLv3 > 0) {
 			r = Random.value;
 			if (r < _chanceMatLv3 * 0.01f) {
-				materailIDList.Add (this.levelToMaterailList [3] [Random.Range (0, this.levelToMaterailList [3].Count)].Id);
+				materailIDList.Add (this.levelToMaterialList [3] [Random.Range (0, this.levelToMaterialList [3].Count)].Id);
 			}
 		}
 	}
@@ -284,7 +283,7 @@ public class ScoreController : MonoBehaviour{
 	/// A first-seen id starts at 0, and the same object goes into both the lookup and the player's
 	/// list. Each award adds one, capped at 99.
 	/// </summary>
-	public void AddMaterailItem(){
+	public void AddMaterialItem(){
 
 		if (this.materailIDList.Count > 0) {
 			foreach (var item in this.materailIDList) {

@@ -43,7 +43,7 @@ public class SkillController : MonoBehaviour{
 	private float bearCntTime = 0.0f;
 
 	private bool isUsingSkill = false;
-    private int _bossDmg = 0;
+    private int bossDmgPercent = 0;
 	public SkillData skillData;
 	public int currentSkillAmount = 0;
 	public SKILLTYPE currentSkillType;
@@ -63,7 +63,7 @@ public class SkillController : MonoBehaviour{
 	/// minimum of 1. Example: 500 HP at 2 gives 10; 40 HP at 2 gives 1.
 	/// </summary>
 	public int GetBossDmg(int _maxHP){
-		int dmg = _maxHP * this._bossDmg / 100;
+		int dmg = _maxHP * this.bossDmgPercent / 100;
 
 		if (dmg <= 0) {
 			dmg = 1;
@@ -133,13 +133,13 @@ public class SkillController : MonoBehaviour{
 			// Level 1 gives 1%, levels 2–3 give 2%, level 4 gives 3%, and any other level gives
 			// 4%.
 			if(this.skillData.Level == 1){
-				this._bossDmg = 1;
+				this.bossDmgPercent = 1;
 			} else if(this.skillData.Level == 2 || this.skillData.Level == 3){
-				this._bossDmg = 2;
+				this.bossDmgPercent = 2;
 			} else if(this.skillData.Level == 4){
-				this._bossDmg = 3;
+				this.bossDmgPercent = 3;
 			} else {
-				this._bossDmg = 4;
+				this.bossDmgPercent = 4;
 			}
 		} else if (this.skillData.Detail == "tripplebullet"){
 			this.currentSkillType = SKILLTYPE.TRIPPLEBULLET;

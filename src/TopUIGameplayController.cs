@@ -72,7 +72,7 @@ public class TopUIGameplayController : MonoBehaviour {
 			// The bossMaxHP terms cancel, so the value is just timeBossbar. At speed 0.75 the bar
 			// fills in about 1.33 s, and then the callback runs once.
 			timeBossbar += Time.deltaTime * speedHPBarBoss;
-			bossBar.value = (timeBossbar * bossMaxHP) / bossMaxHP * 1.0f;
+			bossBar.value = (timeBossbar * bossMaxHP) / bossMaxHP;
 			if (bossBar.value >= 1) {
 				bossBar.value = 1;
 				isAnimateBossHP = false;
