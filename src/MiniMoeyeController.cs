@@ -34,8 +34,7 @@ public class MiniMoeyeController : EnemyController
 	public void WaitAndMove(float _time)
 	{
 		// Range(1, 4) yields 1, 2 or 3, one per colour.
-		int rand = UnityEngine.Random.Range (1, 4);
-		switch (rand) 
+		switch (UnityEngine.Random.Range (1, 4)) 
 		{
 		case 1:
 			moeyeSpr.spriteName = "red";

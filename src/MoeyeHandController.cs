@@ -24,12 +24,11 @@ public class MoeyeHandController : MonoBehaviour
 	void Start ()
     {
         // Hands are taken from the grid's children in hierarchy order and all start hidden.
-        MoeyeHandAnimScript[] scripts = grid.gameObject.GetComponentsInChildren<MoeyeHandAnimScript>();
-        handAnimList = new List<MoeyeHandAnimScript>(scripts);
+        handAnimList = new List<MoeyeHandAnimScript>(grid.gameObject.GetComponentsInChildren<MoeyeHandAnimScript>());
 
-        foreach (MoeyeHandAnimScript o in handAnimList)
+        foreach (MoeyeHandAnimScript hand in handAnimList)
         {
-            o.gameObject.SetActive(false);
+            hand.gameObject.SetActive(false);
         }
     }
 

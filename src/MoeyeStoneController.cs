@@ -44,8 +44,7 @@ public class MoeyeStoneController : MonoBehaviour
         {
             GameObject obj = NGUITools.AddChild(parentObj, stonePF);
 
-            MoeyeStoneScript moeyeScript = obj.GetComponent<MoeyeStoneScript> ();
-            moeyeStoneList.Add (moeyeScript);
+            moeyeStoneList.Add (obj.GetComponent<MoeyeStoneScript> ());
 
             obj.SetActive(false);
         }
