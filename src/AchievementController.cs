@@ -76,7 +76,7 @@ public class AchievementController : MonoBehaviour {
     }
     public void Claim(string _obj) {
         AchievementProfileData data = objectToAchievementDataDic[_obj];
-        Achievement atm = objectToAchievementDic[_obj];
+        Achievement achievement = objectToAchievementDic[_obj];
         // _obj must be an AchievementType name, since SubmitAchievement keys entries by
         // _type.ToString(); any other string makes Enum.Parse throw.
         AchievementType type = (AchievementType)Enum.Parse(typeof(AchievementType), _obj);
@@ -84,13 +84,13 @@ public class AchievementController : MonoBehaviour {
         // total. Other types spend the tier's threshold and carry the surplus: amount 150 against
         // threshold 100 leaves 50.
         if (type != AchievementType.PlayerLevel && type != AchievementType.HaveCharacter && type != AchievementType.HeroLevel5) {
-            data.Amount -= atm.AchievementDetailList[data.Level].Amount;
+            data.Amount -= achievement.AchievementDetailList[data.Level].Amount;
         }
-        if (atm.AchievementDetailList[data.Level].Reward == "money") {
-            TopUIController.Instance.AddMoney(atm.AchievementDetailList[data.Level].RewardAmount);
+        if (achievement.AchievementDetailList[data.Level].Reward == "money") {
+            TopUIController.Instance.AddMoney(achievement.AchievementDetailList[data.Level].RewardAmount);
         }
-        else if (atm.AchievementDetailList[data.Level].Reward == "jewel") {
-            TopUIController.Instance.AddJewel(atm.AchievementDetailList[data.Level].RewardAmount);
+        else if (achievement.AchievementDetailList[data.Level].Reward == "jewel") {
+            TopUIController.Instance.AddJewel(achievement.AchievementDetailList[data.Level].RewardAmount);
         }
         // The reward above is read at the old level, so the level advances only after payout.
         data.Level ++;

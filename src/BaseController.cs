@@ -295,7 +295,6 @@ public class BaseController : MonoBehaviour {
             int energy = nameIdToHeroProfileDataDic[nameId].Nenergy + nameIdToHeroDataDic[nameId].Energy;
             int maxEnergy = nameIdToHeroProfileDataDic[nameId].MaxNenergy + nameIdToHeroDataDic[nameId].Energy;
             Debug.Log("maxEnergy: " + maxEnergy);
-            NorriLix.BaseStatData tempBaseStatData = baseHeroStatCF.GetBaseStatByNameID(nameId);
 
             atkPB.value = (atk * nameIdToBaseStatDic[nameId].BaseAtk) * 1.0f / (maxATK * 1.0f);
             hpPB.value = (hp * nameIdToBaseStatDic[nameId].BaseHp) * 1.0f / (maxHP * 1.0f);
@@ -421,10 +420,10 @@ public class BaseController : MonoBehaviour {
             }
         }
 
-        bool SetSpr1 = false;
-        bool SetSpr2 = false;
-        bool SetSpr3 = false;
-        bool SetSpr4 = false;
+        bool spr1Done = false;
+        bool spr2Done = false;
+        bool spr3Done = false;
+        bool spr4Done = false;
 
         foreach(NorriLix.InventoryItemData tempInvenItemData in player.InventoryMatList) {
             if(matIDToAmountDic.ContainsKey(tempInvenItemData.Id)) {
@@ -432,57 +431,57 @@ public class BaseController : MonoBehaviour {
                     MatIDCheckList.Add(tempInvenItemData.Id);
 
                     if(tempInvenItemData.Id == ugMatData.Materail1) {
-                        SetSpr1 = SetSpr(mat1Spr, SetSpr1, Color.white);
+                        spr1Done = SetSpr(mat1Spr, spr1Done, Color.white);
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail2) {
-                        SetSpr2 = SetSpr(mat2Spr, SetSpr2, Color.white);
+                        spr2Done = SetSpr(mat2Spr, spr2Done, Color.white);
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail3) {
-                        SetSpr3 = SetSpr(mat3Spr, SetSpr3, Color.white);
+                        spr3Done = SetSpr(mat3Spr, spr3Done, Color.white);
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail4) {
-                        SetSpr4 = SetSpr(mat4Spr, SetSpr4, Color.white);
+                        spr4Done = SetSpr(mat4Spr, spr4Done, Color.white);
                     }
                 } else {
-                    int x = tempInvenItemData.Amount;
+                    int heldLeft = tempInvenItemData.Amount;
 
                     if(tempInvenItemData.Id == ugMatData.Materail1) {
-                        if(x > 0) {
-                            SetSpr1 = SetSpr(mat1Spr, SetSpr1, Color.white);
-                            x--;
+                        if(heldLeft > 0) {
+                            spr1Done = SetSpr(mat1Spr, spr1Done, Color.white);
+                            heldLeft--;
                         } else {
-                            SetSpr1 = SetSpr(mat1Spr, SetSpr1, Color.gray);
+                            spr1Done = SetSpr(mat1Spr, spr1Done, Color.gray);
                         }
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail2) {
-                        if(x > 0) {
-                            SetSpr2 = SetSpr(mat2Spr, SetSpr2, Color.white);
-                            x--;
+                        if(heldLeft > 0) {
+                            spr2Done = SetSpr(mat2Spr, spr2Done, Color.white);
+                            heldLeft--;
                         } else {
-                            SetSpr2 = SetSpr(mat2Spr, SetSpr2, Color.gray);
+                            spr2Done = SetSpr(mat2Spr, spr2Done, Color.gray);
                         }
 
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail3) {
-                        if(x > 0) {
-                            SetSpr3 = SetSpr(mat3Spr, SetSpr3, Color.white);
-                            x--;
+                        if(heldLeft > 0) {
+                            spr3Done = SetSpr(mat3Spr, spr3Done, Color.white);
+                            heldLeft--;
                         } else {
-                            SetSpr3 = SetSpr(mat3Spr, SetSpr3, Color.gray);
+                            spr3Done = SetSpr(mat3Spr, spr3Done, Color.gray);
                         }
                     }
 
                     if(tempInvenItemData.Id == ugMatData.Materail4) {
-                        if(x > 0) {
-                            SetSpr4 = SetSpr(mat4Spr, SetSpr4, Color.white);
-                            x--;
+                        if(heldLeft > 0) {
+                            spr4Done = SetSpr(mat4Spr, spr4Done, Color.white);
+                            heldLeft--;
                         } else {
-                            SetSpr4 = SetSpr(mat4Spr, SetSpr4, Color.gray);
+                            spr4Done = SetSpr(mat4Spr, spr4Done, Color.gray);
                         }
                     }
                 }
@@ -491,10 +490,10 @@ public class BaseController : MonoBehaviour {
 
         // SetSpr only paints a slot once, so these grays reach only slots whose material was never
         // found in the inventory.
-        SetSpr1 = SetSpr(mat1Spr, SetSpr1, Color.gray);
-        SetSpr2 = SetSpr(mat2Spr, SetSpr2, Color.gray);
-        SetSpr3 = SetSpr(mat3Spr, SetSpr3, Color.gray);
-        SetSpr4 = SetSpr(mat4Spr, SetSpr4, Color.gray);
+        spr1Done = SetSpr(mat1Spr, spr1Done, Color.gray);
+        spr2Done = SetSpr(mat2Spr, spr2Done, Color.gray);
+        spr3Done = SetSpr(mat3Spr, spr3Done, Color.gray);
+        spr4Done = SetSpr(mat4Spr, spr4Done, Color.gray);
 
         Debug.Log("matIDToAmountDic: " + matIDToAmountDic.Count + " MatIDCheckList: " + MatIDCheckList.Count);
         // Each distinct id enters MatIDCheckList at most once, so equal counts mean every material

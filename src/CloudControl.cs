@@ -189,7 +189,7 @@ public class CloudControl : MonoBehaviour
 
     void GetNextSessionTime()
     {
-        var sessionTask = ParseCloud.CallFunctionAsync<string>("getSession", new Dictionary<string, object>()).ContinueWith(t =>
+        ParseCloud.CallFunctionAsync<string>("getSession", new Dictionary<string, object>()).ContinueWith(t =>
         {
             if (t.IsFaulted || t.IsCanceled)
             {
@@ -205,9 +205,7 @@ public class CloudControl : MonoBehaviour
             }
         });
 
-        string _nextSessionTimeStr = String.Empty;
-
-        var task = ParseCloud.CallFunctionAsync<string>("getTimeOutNextSession", new Dictionary<string, object>()).ContinueWith(t =>
+        ParseCloud.CallFunctionAsync<string>("getTimeOutNextSession", new Dictionary<string, object>()).ContinueWith(t =>
         {
             if (t.IsFaulted || t.IsCanceled)
             {
@@ -219,9 +217,7 @@ public class CloudControl : MonoBehaviour
             }
             else if (t.IsCompleted)
             {
-                _nextSessionTimeStr = t.Result;
-
-                nextSessionTimeSpan = System.TimeSpan.FromMilliseconds(long.Parse(_nextSessionTimeStr));
+                nextSessionTimeSpan = System.TimeSpan.FromMilliseconds(long.Parse(t.Result));
 
                 UnityEngine.Debug.Log("Day: " + nextSessionTimeSpan.Days + " Hour: " + nextSessionTimeSpan.Hours + " Minute: " + nextSessionTimeSpan.Minutes + " Seconds: " + nextSessionTimeSpan.Seconds);
             }
@@ -408,7 +404,7 @@ public class CloudControl : MonoBehaviour
         UnityEngine.Debug.Log("SubmitScore Finished!");
     }
 
-    public UserInfo RandomFirend()
+    public UserInfo RandomFriend()
     {
         UserInfo user = new UserInfo();
 
@@ -471,7 +467,7 @@ public class CloudControl : MonoBehaviour
                 Dictionary<string, object> _sendDataDic = new Dictionary<string, object>();
                 _sendDataDic.Add("uid", NorriLix.Social.UserID);
                 _sendDataDic.Add("network", NorriLix.Social.Network.ToString());
-                var sendCheck = ParseCloud.CallFunctionAsync<string>("checkResetAllTimeScore", _sendDataDic);
+                ParseCloud.CallFunctionAsync<string>("checkResetAllTimeScore", _sendDataDic);
 
                 yield break;
             }
@@ -1066,7 +1062,7 @@ public class CloudControl : MonoBehaviour
         }
     }
 
-    public void SaveTimeToAvaliableRequiteNext(string _id)
+    public void SaveTimeToAvailableRequiteNext(string _id)
     {
         if (player == null)
         {
@@ -1089,7 +1085,7 @@ public class CloudControl : MonoBehaviour
     {
         Dictionary<string, object> _sendDataDic = new Dictionary<string, object>();
         _sendDataDic.Add("id", id);
-        var sendCheck = ParseCloud.CallFunctionAsync<string>("saveCount", _sendDataDic);
+        ParseCloud.CallFunctionAsync<string>("saveCount", _sendDataDic);
     }
 
     #endregion

@@ -104,10 +104,10 @@ public class EnergyController : MonoBehaviour
 	void SetTime()
 	{
 		lastTime = CloudControl.Instance.TimeStamp;
-		int temp = (int)(CloudControl.Instance.TimeStamp - CloudControl.Instance.LastEnergyUpdated);
-		if (temp > settingConfig.MinuteToGetEnergy * 60)
+		int seconds = (int)(CloudControl.Instance.TimeStamp - CloudControl.Instance.LastEnergyUpdated);
+		if (seconds > settingConfig.MinuteToGetEnergy * 60)
 		{
-			int times = temp / (settingConfig.MinuteToGetEnergy * 60);
+			int times = seconds / (settingConfig.MinuteToGetEnergy * 60);
 
 			if (playerProfile.Energy + times >= 5)
 			{
@@ -138,9 +138,9 @@ public class EnergyController : MonoBehaviour
 		}
 		else
 		{
-			temp = settingConfig.MinuteToGetEnergy * 60 - temp;
-			int sec = temp % 60;
-			int minute = temp / 60;
+			seconds = settingConfig.MinuteToGetEnergy * 60 - seconds;
+			int sec = seconds % 60;
+			int minute = seconds / 60;
 			int hour = minute / 60;
 
 

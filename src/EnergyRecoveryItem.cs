@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class EnergyRecoveryItem : MonoBehaviour {
 
-	private int percenRecovery = 30;
+	private int percentRecovery = 30;
 
 	public void Active(){
 		SetResetDrop ();
@@ -24,7 +24,7 @@ public class EnergyRecoveryItem : MonoBehaviour {
 		if (other.tag == "Player") {
 			ParticleController.Instance.ShowParticle(ParticleType.PickUpOrMiniDie, gameObject);
 			// Gives 30% of max fuel, e.g. 200 gives 60.
-			PlayerController.Instance.AddEnergy(PlayerController.Instance.maxFuel * 30 / 100);
+			PlayerController.Instance.AddEnergy(PlayerController.Instance.maxFuel * percentRecovery / 100);
             SoundController.Instance.PlaySFX(PlayerController.Instance.currentPlayer, CharacterSoundType.getSpecialItem);
 			TweenAlpha.Begin(gameObject, 1f, 0f);
 			TweenScale.Begin(gameObject, 1f,Vector3.one * 1.5f);

@@ -246,7 +246,7 @@ public class GamePlayController : MonoBehaviour
 		// currentBossData and the boss controllers keep the last boss.
 		if(bossIndex >= bossDataList.Count)
 		{
-			UIPrisoner.Instance.ShowFriendPrisoner(CloudControl.Instance.RandomFirend());
+			UIPrisoner.Instance.ShowFriendPrisoner(CloudControl.Instance.RandomFriend());
 			bossIndex = 0;
 			return;
 		}

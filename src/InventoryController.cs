@@ -24,7 +24,7 @@ public class InventoryController : MonoBehaviour
 
 	private PlayerProfile player;
 	private MaterialConfig matCF;
-	private Dictionary<string,MaterialData> idToMaterailDataDic = new Dictionary<string,MaterialData>();
+	private Dictionary<string,MaterialData> idToMaterialDataDic = new Dictionary<string,MaterialData>();
 	
 	private List<InventoryInfoScript> inventoryList = new List<InventoryInfoScript>();
 	private Dictionary<string,InventoryInfoScript> idToInventoryInfoDic = new Dictionary<string,InventoryInfoScript>();
@@ -54,7 +54,7 @@ public class InventoryController : MonoBehaviour
 
 		foreach (MaterialData data in matCF.MaterialDataList)
 		{
-			idToMaterailDataDic.Add(data.Id,data);
+			idToMaterialDataDic.Add(data.Id,data);
 		}
 
 		UpdateInventory();
@@ -165,7 +165,7 @@ public class InventoryController : MonoBehaviour
 
 	void ShowPrice()
 	{
-		saleCost = saleAmount * idToMaterailDataDic[currentInventory.matData.Id].Cost;
+		saleCost = saleAmount * idToMaterialDataDic[currentInventory.matData.Id].Cost;
 		saleCostLB.text = saleCost + string.Empty;
 	}
 

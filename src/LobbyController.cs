@@ -183,8 +183,8 @@ public class LobbyController : MonoBehaviour
 	{
 		foreach(RequestInfo data in Social.Gifts)
 		{
-			GameObject userObj = NGUITools.AddChild(mailboxGrid.gameObject,mailPF);
-			MailControl mailControl = userObj.GetComponent<MailControl>();
+			GameObject mailObj = NGUITools.AddChild(mailboxGrid.gameObject,mailPF);
+			MailControl mailControl = mailObj.GetComponent<MailControl>();
 			mailControl.SetupData(data,mailboxScrollView);
 			uiMailList.Add(mailControl);
 		}
@@ -199,8 +199,7 @@ public class LobbyController : MonoBehaviour
 
 	public void AcceptAllGift()
 	{	
-		int c = uiMailList.Count - 1;
-		for (int i=c;i >= 0;i--)
+		for (int i=uiMailList.Count - 1;i >= 0;i--)
 		{
 			uiMailList[i].GetAllItem();
 		}

@@ -94,8 +94,7 @@ public class LobbyShowHeroScript : MonoBehaviour
 
 	void InvokeChangeAnim()
 	{
-		float time = Random.Range(4f,6f);
-		Invoke("ChangeAnim",time);
+		Invoke("ChangeAnim",Random.Range(4f,6f));
 	}
 
 	void ChangeAnim()

@@ -49,9 +49,9 @@ public class MailControl : MonoBehaviour
 		isGetAllItem = true;
 	}
 	
-	void AcceptGiftHandler(bool successed)
+	void AcceptGiftHandler(bool succeeded)
 	{
-		if (successed)
+		if (succeeded)
 		{
 			if (requestInfo.payload.ToLower() == "heart")
 			{

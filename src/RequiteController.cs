@@ -354,7 +354,6 @@ public class RequiteController : MonoBehaviour
 				// granted and listed.
 				if(currentReward.reward == null)
 				{
-						Dictionary<string, int> idToAmountDic = new Dictionary<string, int>();
 
 						foreach(RequiteRewardInfoScript _reward in requiteRewardInfoList)
 						{
@@ -431,7 +430,7 @@ public class RequiteController : MonoBehaviour
 				
 				// The cooldown starts and is saved only after the prize has been granted.
 				currentRequiteInfo.StartCountTime(fourHour);
-				CloudControl.Instance.SaveTimeToAvaliableRequiteNext(currentData.id);
+				CloudControl.Instance.SaveTimeToAvailableRequiteNext(currentData.id);
 				Cloud.SaveProfile(null);
 		}
 		//##### END Open/Close Requite Reward Panel #####

@@ -18,7 +18,7 @@ public class RequiteInfoScript : MonoBehaviour
 		public bool isNeedCntTime;
 
 		private float cntTime;
-		TimeSpan oneTime = new TimeSpan(0,0,1);
+		TimeSpan oneSecond = new TimeSpan(0,0,1);
 
 		public void ActiveAndSetRequite(RequiteData _requite)
 		{
@@ -61,7 +61,7 @@ public class RequiteInfoScript : MonoBehaviour
 
 						if(cntTime >= 1)
 						{
-								span = span - oneTime;
+								span = span - oneSecond;
 								cntTime -= 1;
 								cntTimeLB.text = span.ToString();
 

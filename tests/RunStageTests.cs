@@ -317,6 +317,6 @@ public class RunStageTests
 		using Game game = new Game();
 		game.Run("wait 9");
 		Assert.Equal(new[] { NorriLix.Social.UserID }, CloudControl.Instance.TopFriend.Select(f => f.id));
-		Assert.Null(CloudControl.Instance.RandomFirend().id);
+		Assert.Null(CloudControl.Instance.RandomFriend().id);
 	}
 }

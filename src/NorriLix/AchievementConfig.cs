@@ -14,13 +14,13 @@ namespace NorriLix
 		/// Returns the first entry whose Id matches, or null when none does. AchievementList has no
 		/// initializer, so it must be loaded first.
 		/// </summary>
-		public Achievement GetAchievemntByID(string _id)
+		public Achievement GetAchievementByID(string _id)
 		{
-			foreach(Achievement _achiecement in AchievementList)
+			foreach(Achievement _achievement in AchievementList)
 			{
-				if(_achiecement.Id == _id)
+				if(_achievement.Id == _id)
 				{
-					return _achiecement;
+					return _achievement;
 				}
 			}
 			return null;

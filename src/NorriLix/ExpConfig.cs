@@ -19,7 +19,6 @@ namespace NorriLix
 			if(exp == 0){
 				return expDataList[0];
 			}
-			int cnt = 1;
 			int cntExp = 0;
 			for(int i=0;i<expDataList.Count;i++)
 			{
@@ -46,7 +45,6 @@ namespace NorriLix
 			if(exp == 0){
 				return expDataList[1].Exp;
 			}
-			int cnt = 1;
 			int cntExp = 0;
 			for(int i=0;i<expDataList.Count;i++)
 			{
