@@ -408,15 +408,15 @@ public class CloudControl : MonoBehaviour
     {
         UserInfo user = new UserInfo();
 
-        bool flag = TopFriend.Exists(friend => friend.id != NorriLix.Social.UserID);
+        bool picking = TopFriend.Exists(friend => friend.id != NorriLix.Social.UserID);
 
-        while (flag)
+        while (picking)
         {
             user = TopFriend[UnityEngine.Random.Range(0, Instance.TopFriend.Count)];
 
             if (user.id != NorriLix.Social.UserID)
             {
-                flag = false;
+                picking = false;
             }
         }
 
